@@ -894,8 +894,7 @@ namespace VehicleConnectivity
         {
             int result = Error.ERR_FAILED.Code;
 
-            // Switch first to mode3 ECU
-            DtcCommand clearDtcService = new ClearCodesCommand(ObdParameters.OBD_CMD_MODE_04, IsCanProtocol);
+            ClearCodesCommand clearDtcService = new ClearCodesCommand(ObdParameters.OBD_CMD_MODE_04, IsCanProtocol);
             if (!vehicleMngr.ActiveEcu.EcuName.Equals("ObdEcu"))
                 switchActiveEcu(vehicleMngr.ObdEcu);
 

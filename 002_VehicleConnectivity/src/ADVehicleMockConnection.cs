@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using VehicleConnectivity.BluetoothConn;
 using VehicleConnectivity.Commands;
 using VehicleConnectivity.Commands.Obd;
 using VehicleConnectivity.Defines;

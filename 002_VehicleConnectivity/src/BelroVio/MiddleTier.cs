@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 using VehicleConnectivity.Util;
-using VehicleConnectivity.Util.AeNetwork;
 
 
 namespace VehicleConnectivity.BelroVio

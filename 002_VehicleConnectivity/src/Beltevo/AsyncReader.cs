@@ -73,7 +73,7 @@ namespace VehicleConnectivity.Beltevo
                 }
                 // ReaderStopped runs as the completion callback once AsyncRead returns, setting
                 // status to Stopped and raising OnReadingStopped.
-                readerDelResult = readerDelegate.BeginInvoke(reader, ReaderStopped, null);
+                readerDelResult = System.Threading.Tasks.Task.Run(() => readerDelegate(reader)).ContinueWith(ReaderStopped);
             }
             catch (Exception )
             {

@@ -7,7 +7,6 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using VehicleConnectivity.Defines;
-using VehicleConnectivity.Interface;
 using VehicleConnectivity.Util;
 using Error = VehicleConnectivity.Defines.Error;
 
@@ -310,6 +309,20 @@ namespace VehicleConnectivity.Beltevo
 
                 return busProtocol;
             }
+        }
+
+        public string ReadIgnitionStatus()
+        {
+            string resp;
+            WriteMessageReadResp("ATIGN\r", out resp);
+            return resp.TrimEnd('\r', '>');
+        }
+
+        public string ReadBatteryVoltage()
+        {
+            string resp;
+            WriteMessageReadResp("ATRV\r", out resp);
+            return resp.TrimEnd('\r', '>');
         }
 
         #endregion

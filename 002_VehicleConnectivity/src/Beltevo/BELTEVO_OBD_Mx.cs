@@ -3,7 +3,6 @@ using System.Net.NetworkInformation;
 #endif
 using System.IO;
 using VehicleConnectivity.Defines;
-using Interfaces;
 
 namespace VehicleConnectivity.Beltevo
 {

@@ -76,10 +76,10 @@ namespace VehicleConnectivity.Beltevo
                 if (_milStatus != value)
                 {
                     _milStatus = value;
-                    // Handlers run asynchronously through BeginInvoke, so the delayed restore does
+                    // Handlers run asynchronously on the thread pool, so the delayed restore does
                     // not block the caller.
                     if (OnMILStatusChange != null)
-                        OnMILStatusChange.BeginInvoke(_milStatus, null, null);
+                        System.Threading.Tasks.Task.Run(() => OnMILStatusChange(_milStatus));
                 }
             }
         }
@@ -766,9 +766,7 @@ namespace VehicleConnectivity.Beltevo
                 return;
             }
             #endregion check
-            // The first character is dropped before parsing, and the command is then cut at the
-            // first '\r'.
-            com = com.Substring(1);
+            // The command is cut at the first '\r'.
             com = com.Replace(" ", "");
             if (com.IndexOf('\r') > -1)
                 com = com.Remove(com.IndexOf('\r'));

@@ -355,10 +355,10 @@ namespace VehicleConnectivity.Beltevo
             exhaustGasMonitor.complete = false;
             PMFilterMonitor.complete = false;
 
-            // The handler is started asynchronously with BeginInvoke, so listeners run after this
+            // The handler is started asynchronously on the thread pool, so listeners run after this
             // method returns and on another thread. Their exceptions do not reach the caller here.
             if (monitorsResetHandler != null)
-                monitorsResetHandler.BeginInvoke(null, null);
+                System.Threading.Tasks.Task.Run(() => monitorsResetHandler());
 
         }
 

@@ -10,6 +10,28 @@ namespace VehicleConnectivity.DiagLayer
     /// </summary>
     public class ObdParameters
     {
+        public const byte OBD_CMD_MODE_01 = 0x01;
+        public const byte OBD_CMD_MODE_02 = 0x02;
+        public const byte OBD_CMD_MODE_04 = 0x04;
+        public const byte OBD_CMD_MODE_09 = 0x09;
+        /// <summary>
+        /// Mode 09 info type that returns the VIN.
+        /// </summary>
+        public const short OBD_CMD_VEH_IDENTIFICATION_PID = 0x02;
+        /// <summary>
+        /// One supported-PIDs bitmap covers this many PIDs; the requests run up to MAX_PIDS.
+        /// </summary>
+        public const byte PIDS_PER_FRAME = 0x20;
+        public const byte MAX_PIDS = 0xA0;
+
+        public const short PID_0x13 = 0x13;
+        public const short PID_0x1D = 0x1D;
+        public const short PID_0x21 = 0x21;
+        public const short PID_0x30 = 0x30;
+        public const short PID_0x41 = 0x41;
+        public const short PID_0x4F = 0x4F;
+        public const short PID_0x50 = 0x50;
+
         /// <summary>
         /// Holds the metadata for all of the known PIDs.
         /// </summary>

@@ -1,4 +1,3 @@
-using VehicleConnectivity.Communications;
 using VehicleConnectivity.Util;
 using System;
 using System.Collections.Generic;
@@ -15,7 +14,7 @@ namespace VehicleConnectivity.Commands.Obd
     public class MonitorStatusSinceDtcClearedCmd : ObdCommand
     {
         public MonitorStatusSinceDtcClearedCmd(bool IsCanProtocol = false)
-            : base(ECUMode.MODE_1, 0x01, IsCanProtocol)
+            : base(DiagLayer.ObdParameters.OBD_CMD_MODE_01, 0x01, IsCanProtocol)
         {
             IsSparkIgnitionType = true;
             IsMilActive = false;
