@@ -66,7 +66,7 @@ namespace Com.Cymerio.Diagnostics
         {
             // The exitQuote test looks anywhere in the URL, including the query, while the addiag
             // test looks only at the scheme.
-            var uri = new Uri(url);
+            var uri = new System.Uri(url);
 
             //Check for exitQuote or addiag
             if (uri.Scheme == "addiag" || url.Contains("exitQuote"))

@@ -15,7 +15,6 @@ using VehicleConnectivity.Defines;
 using Android.Util;
 using Com.Cymerio.Diagnostics.Net;
 using Org.Json;
-using VehicleConnectivity.Report;
 
 namespace Com.Cymerio.Diagnostics {
     [Activity ( MainLauncher = false, ScreenOrientation = ScreenOrientation.SensorLandscape, Theme = "@android:style/Theme.NoTitleBar", HardwareAccelerated = true, LaunchMode = LaunchMode.SingleTask)]
@@ -43,13 +42,13 @@ namespace Com.Cymerio.Diagnostics {
 		{
 			base.OnCreate(savedInstanceState);
 			Log.Verbose (TAG, "onCreate");
-            SetContentView(Resource.Layout.Diagnostics);
+            SetContentView(Resource.Layout.bootstrap_activity);
             
             HOME_URL = "file:///android_asset/index.html";
 			SetNetworkStatus ();
 			networkChangeReceiver = new NetworkChangeReceiver ();
 			this.RegisterReceiver(networkChangeReceiver, new IntentFilter("android.net.conn.CONNECTIVITY_CHANGE"));
-            webView = FindViewById<WebView>(Resource.Id.diagnosticsWebView);
+            webView = FindViewById<WebView>(Resource.Id.webview);
       		webSettings = webView.Settings;
 			webSettings.DomStorageEnabled = true;
 			webSettings.DatabaseEnabled = true;

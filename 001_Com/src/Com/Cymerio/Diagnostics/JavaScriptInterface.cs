@@ -903,7 +903,7 @@ namespace Com.Cymerio.Diagnostics
                         {
 
                             beltevo = new Beltevo_OBD_Mx_ANDROID(mContext, obdConnection.GetInputStream(), obdConnection.GetOutputStream(), logger, "Bluetooth");
-                            SharedComm.Instance.VehicleConnection = new VehicleConnectivity.ADVehicleConnection(beltevo, logger, VehicleConnectivity.Defines.BusProtocol.OBD2_INIT_UNKNOWN);
+                            SharedComm.Instance.VehicleConnection = new VehicleConnectivity.ADVehicleConnection(beltevo, logger);
                         }
                         else
                         {

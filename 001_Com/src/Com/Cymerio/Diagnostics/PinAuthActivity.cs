@@ -71,7 +71,7 @@ namespace Com.Cymerio.Diagnostics {
             networkStatus.OnNetworkStatusChange += NetworkStatus_OnNetworkStatusChange;
             RegisterReceiver(networkStatus, new IntentFilter("android.net.conn.CONNECTIVITY_CHANGE"));
             Storage.SetContext(Android.App.Application.Context);
-            SetContentView(Resource.Layout.Pin);
+            SetContentView(Resource.Layout.pin_authentication);
             Thread thr2 = new Thread(() => {
                 LoadControls();
                 PerformChecks();
@@ -99,15 +99,15 @@ namespace Com.Cymerio.Diagnostics {
 
             CAR_LOOKUP_BASE = CAR_LOOKUP_HOST + CAR_LOOKUP_PATH;
             REPAIR_INFO_BASE = REPAIR_INFO_HOST + REPAIR_INFO_PATH;
-            background = FindViewById<LinearLayout>(Resource.Id.Background);
-            splash = FindViewById<ImageView>(Resource.Id.Splash);
-            nameInput = FindViewById<EditText>(Resource.Id.DeviceName);
-            pinInput = FindViewById<EditText>(Resource.Id.PinNumber);
-            submitBtn = FindViewById<Button>(Resource.Id.Submit);
-            requestBtn = FindViewById<TextView>(Resource.Id.RequestPin);
-            clearBtn = FindViewById<TextView>(Resource.Id.ClearToken);
-            clearCaption = FindViewById<TextView>(Resource.Id.ClearCaption);
-            pinCaption = FindViewById<TextView>(Resource.Id.PinCaption);
+            background = FindViewById<LinearLayout>(Resource.Id.pinLayout);
+            splash = FindViewById<ImageView>(Resource.Id.imageSplash);
+            nameInput = FindViewById<EditText>(Resource.Id.editTextName);
+            pinInput = FindViewById<EditText>(Resource.Id.editTextPin);
+            submitBtn = FindViewById<Button>(Resource.Id.buttonSubmit);
+            requestBtn = FindViewById<TextView>(Resource.Id.textViewRequestPin);
+            clearBtn = FindViewById<TextView>(Resource.Id.textViewClearPin);
+            clearCaption = FindViewById<TextView>(Resource.Id.textViewClearWarning);
+            pinCaption = FindViewById<TextView>(Resource.Id.textViewPinCaption);
 
             // Reset text fields when losing focus
             background.FocusChange += HideKeyboardOnFocus;
@@ -125,10 +125,10 @@ namespace Com.Cymerio.Diagnostics {
             };
             clearBtn.Click += clearBtn_Click;
 
-            disclaimerLayout = FindViewById<LinearLayout>(Resource.Id.DisclaimerLayout);
-            disclaimerAccept = FindViewById<Button>(Resource.Id.DisclaimerAccept);
-            disclaimerReject = FindViewById<Button>(Resource.Id.DisclaimerReject);
-            var disclaimerText = (TextView)FindViewById(Resource.Id.DisclaimerText);
+            disclaimerLayout = FindViewById<LinearLayout>(Resource.Id.disclaimerContainer);
+            disclaimerAccept = FindViewById<Button>(Resource.Id.disclaimerButton);
+            disclaimerReject = FindViewById<Button>(Resource.Id.disclaimerBtnNegative);
+            var disclaimerText = (TextView)FindViewById(Resource.Id.disclaimerText);
             disclaimerText.MovementMethod = new ScrollingMovementMethod();
 
             disclaimerAccept.Click += (param0, param1) =>
@@ -142,11 +142,11 @@ namespace Com.Cymerio.Diagnostics {
                 Finish();
             };
 
-            var webView = FindViewById<WebView>(Resource.Id.TermsAndCondBox);
+            var webView = FindViewById<WebView>(Resource.Id.termsWebView);
             webView.LoadUrl("file:///android_asset/tsandcs.html");
-            termsLayout = FindViewById<LinearLayout>(Resource.Id.TermsLayout);
-            termsAccept = FindViewById<Button>(Resource.Id.TermsAccept);
-            termsReject = FindViewById<Button>(Resource.Id.TermsReject);
+            termsLayout = FindViewById<LinearLayout>(Resource.Id.termsContainer);
+            termsAccept = FindViewById<Button>(Resource.Id.termsButton);
+            termsReject = FindViewById<Button>(Resource.Id.termsBtnNegative);
 
             termsAccept.Click += (param0, param1) =>
             {

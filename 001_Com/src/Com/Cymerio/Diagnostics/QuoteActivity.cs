@@ -35,9 +35,9 @@ namespace Com.Cymerio.Diagnostics {
 		protected override void OnCreate(Bundle bundle) {
 			base.OnCreate(bundle);
 
-			SetContentView(Resource.Layout.Quote);
+			SetContentView(Resource.Layout.quote_activity);
 
-			webView = FindViewById<WebView>(Resource.Id.quoteWeb);
+			webView = FindViewById<WebView>(Resource.Id.webview);
 			webSettings = webView.Settings;
 			webSettings.JavaScriptEnabled = true;
 			webSettings.AllowUniversalAccessFromFileURLs = true;

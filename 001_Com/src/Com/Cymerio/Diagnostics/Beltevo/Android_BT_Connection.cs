@@ -10,7 +10,7 @@ using System.IO;
 using System.Threading;
 using VehicleConnectivity;
 using VehicleConnectivity.Util;
-using static VehicleConnectivity.Defines;
+using VehicleConnectivity.Defines;
 using JavaUtil = Java.Util;
 
 namespace Com.Cymerio.Diagnostics.Beltevo

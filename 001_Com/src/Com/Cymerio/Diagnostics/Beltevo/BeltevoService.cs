@@ -11,7 +11,7 @@ using Java.IO;
 using Newtonsoft.Json;
 using VehicleConnectivity;
 using VehicleConnectivity.Commands;
-using static VehicleConnectivity.Defines;
+using VehicleConnectivity.Defines;
 
 namespace Com.Cymerio.Diagnostics.Beltevo
 {

@@ -5,7 +5,7 @@ using System;
 using System.IO;
 using VehicleConnectivity.Commands;
 using VehicleConnectivity.Util;
-using static VehicleConnectivity.Defines;
+using VehicleConnectivity.Defines;
 
 namespace Com.Cymerio.Diagnostics.Beltevo
 {

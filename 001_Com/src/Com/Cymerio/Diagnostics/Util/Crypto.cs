@@ -25,9 +25,8 @@ using Java.IO;
 using Java.Lang;
 namespace Com.Cymerio.Diagnostics.Util
 {
-	public class Crypto
+	public static class Crypto
 	{
-		private Crypto() { }
 
 		private static readonly string TAG = "Crypto";
 
@@ -156,7 +155,7 @@ namespace Com.Cymerio.Diagnostics.Util
 			return buff.ToString();
 		}
 
-		public static string toBase64(byte[] bytes)
+		public static string toBase64(this byte[] bytes)
 		{
 			return Convert.ToBase64String(bytes);
 		}
@@ -268,7 +267,7 @@ namespace Com.Cymerio.Diagnostics.Util
 		/// Each call makes a new random 32-byte salt and 16-byte IV, so the same text and password
 		/// give different output every time.
 		/// </summary>
-		public static string encryptWithPassword(string plaintext, string password)
+		public static string encryptWithPassword(this string plaintext, string password)
 		{
 			int keyLength = KEY_LENGTH;
 			int saltByteLength = keyLength / 8;
@@ -325,7 +324,7 @@ namespace Com.Cymerio.Diagnostics.Util
 			}
 		}
 
-		public static string decryptUsingPassword(string ciphertext, string password)
+		public static string decryptUsingPassword(this string ciphertext, string password)
 		{
 			try
 			{
