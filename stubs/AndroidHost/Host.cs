@@ -52,7 +52,7 @@ namespace AndroidHost
                 case "elm327":
                     return () => { var vehicle = new DemoStream(); vehicle.LoadDefaults(); return new Stream[] { vehicle, vehicle }; };
                 case "ae":
-                    return () => { var tool = new AE_DemoDevice(); return new Stream[] { tool, tool }; };
+                    return () => { var tool = new AeScanTool(); return new Stream[] { tool, tool }; };
                 default:
                     return null;
             }

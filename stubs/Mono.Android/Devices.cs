@@ -29,6 +29,7 @@ namespace Android.Bluetooth
         public const string ExtraState = "android.bluetooth.adapter.extra.STATE";
 
         readonly List<BluetoothDevice> devices = new List<BluetoothDevice>();
+        internal readonly List<BluetoothSocket> Sockets = new List<BluetoothSocket>();
 
         /// <summary>The phone's adapter, or null on a phone without Bluetooth.</summary>
         public static BluetoothAdapter DefaultAdapter { get; internal set; }
@@ -57,6 +58,8 @@ namespace Android.Bluetooth
         {
             if (IsEnabled == enabled) return;
             IsEnabled = enabled;
+            if (!enabled)
+                lock (Sockets) foreach (var socket in Sockets.ToList()) socket.Close();
             Phone.SendBroadcast(new Intent(ActionStateChanged).PutExtra(ExtraState, enabled ? 12 : 10));
         }
 
@@ -154,8 +157,9 @@ namespace Android.Bluetooth
             var streams = adapter != null && adapter.IsEnabled ? device.Open?.Invoke() : null;
             if (streams == null)
                 throw new Java.IO.IOException("read failed, socket might closed or timeout, read ret: -1");
-            InputStream = streams[0];
-            OutputStream = streams[1];
+            InputStream = new LinkStream(streams[0]);
+            OutputStream = new LinkStream(streams[1]);
+            lock (adapter.Sockets) adapter.Sockets.Add(this);
         }
 
         public void Close()
@@ -164,7 +168,37 @@ namespace Android.Bluetooth
             InputStream.Dispose();
             OutputStream.Dispose();
             InputStream = OutputStream = null;
+            var adapter = BluetoothAdapter.DefaultAdapter;
+            if (adapter != null) lock (adapter.Sockets) adapter.Sockets.Remove(this);
             Phone.SendBroadcast(new Intent(BluetoothDevice.ActionAclDisconnected).PutExtra(BluetoothDevice.ExtraDevice, device));
+        }
+
+        /// <summary>One direction of the link: the remote end's stream until the link closes, then "socket closed".</summary>
+        class LinkStream : Stream
+        {
+            readonly Stream remote;
+            volatile bool closed;
+            public LinkStream(Stream remote) { this.remote = remote; }
+
+            Stream Remote => closed ? throw new Java.IO.IOException("socket closed") : remote;
+            public override bool CanRead => !closed;
+            public override bool CanWrite => !closed;
+            public override bool CanSeek => false;
+            public override long Length => throw new NotSupportedException();
+            public override long Position { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+            public override int ReadTimeout { get => remote.ReadTimeout; set => remote.ReadTimeout = value; }
+            public override bool CanTimeout => remote.CanTimeout;
+            public override int Read(byte[] buffer, int offset, int count) => Remote.Read(buffer, offset, count);
+            public override void Write(byte[] buffer, int offset, int count) => Remote.Write(buffer, offset, count);
+            public override void Flush() => Remote.Flush();
+            public override long Seek(long offset, SeekOrigin origin) => throw new NotSupportedException();
+            public override void SetLength(long value) => throw new NotSupportedException();
+
+            protected override void Dispose(bool disposing)
+            {
+                if (!closed) { closed = true; remote.Dispose(); }
+                base.Dispose(disposing);
+            }
         }
     }
 }

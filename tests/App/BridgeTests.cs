@@ -12,19 +12,10 @@ namespace Tests.App
     /// <summary>The NativeInterface bridge's jobs that need no vehicle, called as the page calls them.</summary>
     public class BridgeTests : PhoneTest
     {
-        DiagnosticsProActivity Start()
-        {
-            Boot();
-            Host.Launch("DiagnosticsProActivity");
-            Until(() => Host.Current is DiagnosticsProActivity, "DiagnosticsProActivity");
-            Host.Settle();
-            return (DiagnosticsProActivity)Host.Current;
-        }
-
         [Fact]
         public void AppInfoAndFlags()
         {
-            Start();
+            StartDiagnostics();
             Assert.Equal(true, Host.Call("isNetworkAvailable"));
             Assert.Equal(true, Host.Call("isAndroidPlatform"));
             Assert.Equal("release", Host.Call("getCurrentBuildConfig"));
@@ -41,24 +32,17 @@ namespace Tests.App
         [Fact]
         public void Logging()
         {
-            Start();
-            var lines = new System.Collections.Generic.List<string>();
-            var output = Phone.Out;
-            Phone.Out = l => { lock (lines) lines.Add(l); };
-            try
-            {
-                Assert.Equal(true, Host.Call("logInfo", "page ready"));
-                Assert.Equal(true, Host.Call("logError", "page failed"));
-            }
-            finally { Phone.Out = output; }
-            Assert.Contains("I/JavaScriptInterface: page ready", lines);
-            Assert.Contains("E/JavaScriptInterface: page failed", lines);
+            StartDiagnostics();
+            Assert.Equal(true, Host.Call("logInfo", "page ready"));
+            Assert.Equal(true, Host.Call("logError", "page failed"));
+            Assert.True(WasPrinted("I/JavaScriptInterface: page ready"));
+            Assert.True(WasPrinted("E/JavaScriptInterface: page failed"));
         }
 
         [Fact]
         public void WebViewControl()
         {
-            var activity = Start();
+            var activity = (DiagnosticsProActivity)StartDiagnostics().Current;
             var web = Host.WebView;
             Host.Call("setWebviewUserAgent", "Shop/2.0");
             Host.Call("setZoomSupport", "true");
@@ -87,7 +71,7 @@ namespace Tests.App
         [Fact]
         public void OnboardingFlags_SetAndKept()
         {
-            Start();
+            StartDiagnostics();
             foreach (var flag in new[] { "IntroShown", "DisclaimerAccepted", "TermsAndConditionAccepted" })
             {
                 Assert.Equal(false, Host.Call("is" + flag));
@@ -101,7 +85,7 @@ namespace Tests.App
         [Fact]
         public void Identity_GeneratedUuidStoredEncrypted()
         {
-            Start();
+            StartDiagnostics();
             typeof(JavaScriptInterface).GetField("mUUID", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Assert.Equal("undefined", Host.Call("isUUIDAvailable"));
             var uuid = (string)Host.Call("generateUUID");
@@ -118,7 +102,7 @@ namespace Tests.App
         [Fact]
         public void StorePage_OpensOutside()
         {
-            Start();
+            StartDiagnostics();
             Host.Call("openStorePage");
             Assert.Equal("http://play.google.com/store/apps/details?id=com.cymerio.diagnostics", Host.OutsideIntents.Single().Data.ToString());
         }
@@ -126,7 +110,7 @@ namespace Tests.App
         [Fact]
         public void NetworkChange_UpdatesIsNetworkAvailable()
         {
-            Start();
+            StartDiagnostics();
             Host.Network(false);
             Assert.Equal(false, Host.Call("isNetworkAvailable"));
             Host.Network(true);

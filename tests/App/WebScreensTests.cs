@@ -11,18 +11,10 @@ namespace Tests.App
     /// <summary>DiagnosticsProActivity and QuoteActivity: their pages, links, back key and auth challenge.</summary>
     public class WebScreensTests : PhoneTest
     {
-        void StartDiagnostics()
-        {
-            Boot();
-            Host.Launch("addiag://home");
-            Until(() => Phone.Current is DiagnosticsProActivity && Host.WebView.Url != null, "DiagnosticsProActivity");
-            Host.Settle();
-        }
-
         [Fact]
         public void Diagnostics_LoadsIndexWithBridge_BackWalksHistoryThenCloses()
         {
-            StartDiagnostics();
+            StartDiagnostics(target: "addiag://home");
             Assert.Equal("file:///android_asset/index.html", Host.WebView.Url);
             Assert.Equal(true, Host.Call("isAndroidPlatform"));
             Host.Navigate("file:///android_asset/index.html#/dashboard");

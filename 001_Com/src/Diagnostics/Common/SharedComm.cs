@@ -583,7 +583,7 @@ namespace Diagnostics.Common
                     iterWidget = CreateWidget(widgets.Count + 1, "O2 Sensor Bank 3", new short[] { 12, 5 }, new short[] { 305, 306, 561, 562 });
                     if (iterWidget.Graphs.Count > 0) { widgets.Add(iterWidget); }
 
-                    iterWidget = CreateWidget(widgets.Count + 1, "O2 Sensor Bank 4", new short[] { 12, 5 }, new short[] { 305, 306, 561, 562 });
+                    iterWidget = CreateWidget(widgets.Count + 1, "O2 Sensor Bank 4", new short[] { 12, 5 }, new short[] { 321, 322, 577, 578 });
                     if (iterWidget.Graphs.Count > 0) { widgets.Add(iterWidget); }
 
                     iterWidget = CreateWidget(widgets.Count + 1, "O2 Current Sensor Bank 1", new short[] { 12, 5 }, new short[] { 785, 786, 787, 788 });

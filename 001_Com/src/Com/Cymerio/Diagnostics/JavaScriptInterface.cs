@@ -126,7 +126,7 @@ namespace Com.Cymerio.Diagnostics
         private WebView webview;
         public bool IsVehicleConnected { get; set; }
 
-        private VehicleConnectivity.ADVehicleConnection adVehicleConnection;
+        private VehicleConnectivity.ADVehicleConnection adVehicleConnection { get { return SharedComm.Instance.VehicleConnection; } }
 
         public IConnection obdConnection;
 
@@ -148,7 +148,6 @@ namespace Com.Cymerio.Diagnostics
                 {
                     obdConnection = new Android_BT_Connection(context);
                 }
-                adVehicleConnection = null;
             }
         }
 
@@ -1039,6 +1038,7 @@ namespace Com.Cymerio.Diagnostics
         /// <summary>
         /// Setups the sensors reader service.
         /// </summary>
+        [JavascriptInterface, Export("setUpSensorsReaderService")]
         public void setUpSensorsReaderService()
         {
 
