@@ -33,6 +33,7 @@ namespace AndroidHost
         public static Host Boot(PhoneSettings settings)
         {
             Phone.Start(App, AppContext.BaseDirectory, settings.DataFolder);
+            Android.Runtime.JNIEnv.RegisterJavaClasses(typeof(ZBar.ImageScanner).Assembly);
             Phone.NetworkConnected = settings.Network;
             Phone.CameraImage = settings.Camera == null ? null : ReadPgm(settings.Camera);
             if (settings.Bluetooth != null)

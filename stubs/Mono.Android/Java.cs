@@ -47,6 +47,13 @@ namespace Java.Lang
 
         public void Dispose() { Dispose(true); }
         protected virtual void Dispose(bool disposing) { }
+
+        /// <summary>A peer let go of releases the Java-side object behind its handle.</summary>
+        ~Object()
+        {
+            if (Handle != IntPtr.Zero)
+                JNIEnv.DeleteLocalRef(Handle);
+        }
     }
 
     public interface IRunnable { void Run(); }
