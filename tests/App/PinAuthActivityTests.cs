@@ -37,6 +37,11 @@ namespace Tests.App
 
         bool Shown(string id) => Host.View(id).Visibility == ViewStates.Visible;
 
+        void FillForm()
+        {
+            FillForm();
+        }
+
         void UntilDialog(string title, int count = 1) =>
             Until(() => Phone.Dialogs.Count(d => d.Title == title || d.Message == title) >= count, "dialog " + title);
 
@@ -58,8 +63,7 @@ namespace Tests.App
         public void Register_RefusedByServer_ShowsItsDescription()
         {
             Start();
-            Host.Type("editTextName", "Bay 3 tablet");
-            Host.Type("editTextPin", "123456");
+            FillForm();
             Host.Tap("buttonSubmit");
             UntilDialog("This device cannot be activated: the activation service refuses all devices.");
             Assert.Equal("", Storage.GetString("UUID"));
@@ -69,8 +73,7 @@ namespace Tests.App
         public void Register_EnterInPinField_SubmitsToo()
         {
             Start();
-            Host.Type("editTextName", "Bay 3 tablet");
-            Host.Type("editTextPin", "123456");
+            FillForm();
             Host.Enter("editTextPin");
             UntilDialog("This device cannot be activated: the activation service refuses all devices.");
         }
@@ -92,8 +95,7 @@ namespace Tests.App
         {
             server.Dispose();
             Start();
-            Host.Type("editTextName", "Bay 3 tablet");
-            Host.Type("editTextPin", "123456");
+            FillForm();
             Host.Tap("buttonSubmit");
             UntilDialog("Internet Unavailable");
         }

@@ -35,6 +35,7 @@ namespace Tests.App
 
             Assert.Equal(0, Host.Call("disconnectCurrentId"));
             Assert.Equal("", Host.Call("getTroubleCodes"));
+            Until(() => WasPrinted("D/Receiver Called: BluetoothDevice: ACTION_ACL_DISCONNECTED"), "the link's ACL disconnect to reach the receiver");
         }
 
         [Fact]
