@@ -39,7 +39,8 @@ namespace Tests.App
 
         void FillForm()
         {
-            FillForm();
+            Host.Type("editTextName", "Bay 3 tablet");
+            Host.Type("editTextPin", "123456");
         }
 
         void UntilDialog(string title, int count = 1) =>
