@@ -16,7 +16,6 @@ using Android.Views;
 using Android.Webkit;
 using Android.Widget;
 using AndroidStandIn;
-using VehicleConnectivity.BelroVio;
 using VehicleConnectivity.Beltevo;
 
 namespace AndroidHost
