@@ -66,7 +66,6 @@ namespace Android.App
         public View FindViewById(int id) => content?.Find(id);
 
         public void StartActivity(Type type) => StartActivity(new Intent(this, type));
-        public override void StartActivity(Intent intent) => Phone.StartActivity(this, intent, -1);
         public void StartActivityForResult(Intent intent, int requestCode) => Phone.StartActivity(this, intent, requestCode);
 
         public void SetResult(Result resultCode, Intent data) { ResultCode = resultCode; ResultData = data; }

@@ -19,7 +19,7 @@ namespace Android.Content
         public const string InputMethodService = "input_method";
         public const string ConnectivityService = "connectivity";
 
-        public virtual void StartActivity(Intent intent) => Phone.StartActivity(this as Android.App.Activity, intent, -1);
+        public void StartActivity(Intent intent) => Phone.StartActivity(this as Android.App.Activity, intent, -1);
         public string PackageName => Phone.PackageName;
         public PM.PackageManager PackageManager { get; } = new PM.PackageManager();
 
