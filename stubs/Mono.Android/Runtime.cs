@@ -45,7 +45,6 @@ namespace Android.Runtime
     public class JavaList<T> : Java.Lang.Object, IEnumerable<T>
     {
         readonly List<T> items = new List<T>();
-        public void Add(T item) => items.Add(item);
         public int Size() => items.Count;
         public IEnumerator<T> GetEnumerator() => items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
