@@ -899,11 +899,13 @@ namespace VehicleConnectivity
                 switchActiveEcu(vehicleMngr.ObdEcu);
 
             // The cache is emptied under beltevoLock together with the clear request, so a
-            // concurrent update cannot read freeze frame data in between.
+            // concurrent update cannot read freeze frame data in between, and under
+            // diagObjectLock, which ReadObdFreezeFrameData holds while it reads the list.
             lock (beltevoLock)
             {
                 //empty freeze frame data
-                vehicleMngr.ObdEcu.FreezeFrameData.Clear();
+                lock (diagObjectLock)
+                    vehicleMngr.ObdEcu.FreezeFrameData.Clear();
                 result = executeCommand(clearDtcService);
             }
 
@@ -1535,6 +1537,11 @@ namespace VehicleConnectivity
             {
                 logger.LogInfo("Beltevo task cancellation request received");
             }
+            catch (AggregateException)
+            {
+                // Wait wraps a cancelled or faulted task's exception.
+                logger.LogInfo("Beltevo task ended cancelled or faulted");
+            }
             finally
             {
                 // The token source is disposed but not nulled. A later StartBeltevo replaces it.
@@ -1587,28 +1594,32 @@ namespace VehicleConnectivity
             // delegates.
             if (_testRunning) { StopPerformanceTest(); }
             _testRunning = true;
-            _performanceCancel = new CancellationTokenSource();
+            // Each run keeps its own token source, so a later run is not stopped by this one.
+            CancellationTokenSource cancel = _performanceCancel = new CancellationTokenSource();
             _performanceTest = new Task(() =>
             {
                 double runningAverage = 0;
                 int validSamples = 0;
                 for (int i = 0; i < _testSampleSize; i++)
                 {
-                    if (_performanceCancel.Token.IsCancellationRequested) break;
+                    if (cancel.Token.IsCancellationRequested) break;
                     DateTime start = DateTime.Now;
                     TestSensorEngineRPM(); //for testing performance
                     double currentVal = DateTime.Now.Subtract(start).TotalMilliseconds;
                     if (++validSamples > 5)
                     {
-                        // This is an incremental mean over the samples counted so far. For
-                        // example, an average of 100 at n=7 and a new sample of 130 give 100*6/7 +
-                        // 130/7 ≈ 104.3. The first five samples only bump the counter and raise no
-                        // callback.
-                        runningAverage = runningAverage * (validSamples - 1) / validSamples + (currentVal) / validSamples;
+                        // This is an incremental mean over the n = validSamples - 5 samples
+                        // averaged so far. For example, an average of 100 over six samples and a
+                        // new sample of 130 give 100*6/7 + 130/7 ≈ 104.3. The first five samples
+                        // only bump the counter and raise no callback.
+                        int n = validSamples - 5;
+                        runningAverage = runningAverage * (n - 1) / n + (currentVal) / n;
                         performanceCallback(this, runningAverage);
                     }
-                    Task.Delay(50);
+                    Task.Delay(50).Wait();
                 }
+                // A stopped run ends here; its stop already cleared the callbacks.
+                if (cancel.Token.IsCancellationRequested) return;
                 finishedCallback(this, new EventArgs());
                 // Stopping at the end clears the callbacks, so handlers must be attached again
                 // before every run.

@@ -34,6 +34,7 @@ namespace VehicleConnectivity
         private double _testAvg;
         private int _testCalls;
         private DateTime _testThen;
+        private readonly object _testLock = new object();
 
         #endregion
 
@@ -164,16 +165,23 @@ namespace VehicleConnectivity
 
             if (Monitor.TryEnter(beltevoLock))
             {
-                if (!_isUpdatingParameters)
+                try
                 {
-                    _isUpdatingParameters = true;
-                    // The timestamp is set before the request is sent, so the 15 s throttle in the
-                    // getters starts even if the request fails.
-                    _lastDtcUpdate = DateTime.Now;
-                    RetrieveDtcs retrieveDtcs = new RetrieveDtcs(Info.System, "false", "false", "false", "false");
-                    ret = executeCommandJson(retrieveDtcs + "\r\n");
-                    Monitor.Exit(beltevoLock);
+                    if (!_isUpdatingParameters)
+                    {
+                        _isUpdatingParameters = true;
+                        // The timestamp is set before the request is sent, so the 15 s throttle in the
+                        // getters starts even if the request fails.
+                        _lastDtcUpdate = DateTime.Now;
+                        RetrieveDtcs retrieveDtcs = new RetrieveDtcs(Info.System, "false", "false", "false", "false");
+                        ret = executeCommandJson(retrieveDtcs + "\r\n");
+                    }
+                }
+                finally
+                {
+                    // Released even when the request throws, so later refreshes and connects run.
                     _isUpdatingParameters = false;
+                    Monitor.Exit(beltevoLock);
                 }
             }
 
@@ -551,6 +559,7 @@ namespace VehicleConnectivity
                         break;
                     case "activate-actuation":
                     case "deactivate-actuation":
+                    case "update-actuation":
                         logger.LogInfo("Actuator Scheduling Ok");
                         break;
                     case "stop-all-sensors":
@@ -779,7 +788,7 @@ namespace VehicleConnectivity
                     if (compCar.Make.Substring(0, sliceLength).ToUpper() == makeFromAE.Substring(0, sliceLength).ToUpper())
                     {
                         // check for the trap with Chevrolet Spectra because of Mercedes Benz usage of "Mer"
-                        if (makeFromAE == "Mercedes Benz" && compCar.Make.Substring(0, 5) != "Mercedes Benz".Substring(0, 5))
+                        if (makeFromAE == "Mercedes Benz" && !compCar.Make.StartsWith("Mercedes Benz".Substring(0, 5), StringComparison.OrdinalIgnoreCase))
                             continue;
                         compCar.Make = makeFromAE;
                         break;
@@ -1287,16 +1296,23 @@ namespace VehicleConnectivity
         {
             await Task.Run(() =>
             {
-                double ms = DateTime.Now.Subtract(_testThen).TotalMilliseconds;
-                _testThen = DateTime.Now;
-                _testCalls++;
-                // This is a running mean, avg_n = avg_(n-1)·(n-1)/n + ms/n. For example, an
-                // average of 10 after one call and a new gap of 20 ms gives 10·1/2 + 20/2 = 15.
-                _testAvg = _testAvg * (_testCalls - 1) / (_testCalls) + ms / _testCalls;
-                performanceCallback(this, _testAvg);
+                bool finished;
+                // Updates are counted one at a time, so concurrent updates neither lose a count
+                // nor stop the test twice.
+                lock (_testLock)
+                {
+                    double ms = DateTime.Now.Subtract(_testThen).TotalMilliseconds;
+                    _testThen = DateTime.Now;
+                    _testCalls++;
+                    // This is a running mean, avg_n = avg_(n-1)·(n-1)/n + ms/n. For example, an
+                    // average of 10 after one call and a new gap of 20 ms gives 10·1/2 + 20/2 = 15.
+                    _testAvg = _testAvg * (_testCalls - 1) / (_testCalls) + ms / _testCalls;
+                    performanceCallback(this, _testAvg);
+                    finished = _testCalls == _testSampleSize;
+                }
 
                 // The test stops itself once _testSampleSize samples have been taken.
-                if (_testCalls >= _testSampleSize)
+                if (finished)
                 {
                     StopPerformanceTest();
                 }

@@ -46,9 +46,8 @@ namespace VehicleConnectivity
             }
             else
             {
-                // Next(1, Count) excludes Count, so the last entry is never picked; a list with
-                // fewer than two entries throws.
-                int random_index = random.Next(1, values.Count);
+                // Next(1, Count + 1) picks 1 to Count, so every entry can be picked.
+                int random_index = random.Next(1, values.Count + 1);
                 this.previousValue = values[random_index - 1];
             }
         }

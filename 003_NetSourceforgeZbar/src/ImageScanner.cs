@@ -196,14 +196,19 @@ namespace Net.Sourceforge.Zbar
             JValue[] __args = new JValue[1];
             __args[0] = new JValue(native_p0);
 
-            if (GetType() == ThresholdType)
-                JNIEnv.CallVoidMethod(Handle, id_parseConfig_Ljava_lang_String_, __args);
-            else
-                JNIEnv.CallNonvirtualVoidMethod(Handle, ThresholdClass, JNIEnv.GetMethodID(ThresholdClass, "parseConfig", "(Ljava/lang/String;)V"), __args);
-
-            // Deleting the reference avoids filling the JNI local reference table when this is
-            // called many times on one thread.
-            JNIEnv.DeleteLocalRef(native_p0);
+            try
+            {
+                if (GetType() == ThresholdType)
+                    JNIEnv.CallVoidMethod(Handle, id_parseConfig_Ljava_lang_String_, __args);
+                else
+                    JNIEnv.CallNonvirtualVoidMethod(Handle, ThresholdClass, JNIEnv.GetMethodID(ThresholdClass, "parseConfig", "(Ljava/lang/String;)V"), __args);
+            }
+            finally
+            {
+                // Deleting the reference, even when the call throws, avoids filling the JNI local
+                // reference table when this is called many times on one thread.
+                JNIEnv.DeleteLocalRef(native_p0);
+            }
         }
 
         static Delegate cb_scanImage_Lnet_sourceforge_zbar_Image_;

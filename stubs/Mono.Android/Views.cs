@@ -109,6 +109,12 @@ namespace Android.Views
             Children.Add(child);
         }
 
+        public void RemoveView(View child)
+        {
+            Children.Remove(child);
+            child.Parent = null;
+        }
+
         internal override IEnumerable<View> All() => base.All().Concat(Children.SelectMany(c => c.All()));
     }
 

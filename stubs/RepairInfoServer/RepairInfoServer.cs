@@ -44,7 +44,7 @@ namespace RepairInfo
                 {
                     response.StatusCode = 403;
                     response.ContentType = "application/json";
-                    var body = Encoding.UTF8.GetBytes("{\"description\":\"This device cannot be activated: the activation service refuses all devices.\",\"status\":403}");
+                    var body = Encoding.UTF8.GetBytes("{\"status\":403,\"description\":\"This device cannot be activated: the activation service refuses all devices.\"}");
                     response.OutputStream.Write(body, 0, body.Length);
                 }
                 else if (path.Contains("/auth-check"))

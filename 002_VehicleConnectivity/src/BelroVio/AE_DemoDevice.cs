@@ -214,21 +214,21 @@ namespace VehicleConnectivity.BelroVio
                         {
                             string msg = _readBuffer[0] + "\r\n";
 
-                            if (msg.Length <= buffer.Length)
+                            if (msg.Length <= count)
                             {
                                 byte[] data = System.Text.Encoding.UTF8.GetBytes(msg);
-                                data.CopyTo(buffer, 0);
+                                data.CopyTo(buffer, offset);
                                 size = data.Length;
 
                                 _readBuffer.RemoveAt(0);
                             }
                             else
                             {
-                                byte[] data = System.Text.Encoding.UTF8.GetBytes(msg.Substring(0, buffer.Length));
-                                data.CopyTo(buffer, 0);
+                                byte[] data = System.Text.Encoding.UTF8.GetBytes(msg.Substring(0, count));
+                                data.CopyTo(buffer, offset);
                                 size = data.Length;
 
-                                _readBuffer[0] = msg.Substring(data.Length - 1);
+                                _readBuffer[0] = msg.Substring(count);
                             }
                             return size;
                         }
@@ -565,9 +565,9 @@ namespace VehicleConnectivity.BelroVio
                             "Throttle Position: 1.60 V",
                             "Engine Coolant Temperature: " + (useMetric ? "53 C" : "128 F"),
                             "Intake Air Temperature: " + (useMetric ? "27 C" : "80 F"),
-                            "Manifold Absolute Pressure: " + (useMetric ? " kPa" : " PSI"),
-                            "Barometric Air Pressure: " + (useMetric ? " kPa" : " PSI"),
-                            "Vehicle Speed: " + (useMetric ? " KPH" : " MPH"),
+                            "Manifold Absolute Pressure: " + (useMetric ? "38 kPa" : "5.5 PSI"),
+                            "Barometric Air Pressure: " + (useMetric ? "101 kPa" : "14.6 PSI"),
+                            "Vehicle Speed: " + (useMetric ? "48 KPH" : "30 MPH"),
                             "Calculated Load Value: 34 %",
                             "MAF Sensor: 30" + (useMetric ? " gm/s" : " lb/min"),
                             "Fuel Level: 52 %"

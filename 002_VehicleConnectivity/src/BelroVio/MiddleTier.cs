@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Newtonsoft.Json;
 using VehicleConnectivity.Util;
 
@@ -141,8 +142,10 @@ namespace VehicleConnectivity.BelroVio
             UseEngine = response.UseEngine;
             UseTransmission = response.UseTransmission;
             UseTransferCase = response.UseTransferCase;
+            UseProductLine = response.UseProductLine;
 
             ModelList = response.ModelList;
+            ProductLineList = response.ProductLineList;
             EngineList = response.EngineList;
             TransmissionList = response.TransmissionList;
             TransferCaseList = response.TransferCaseList;
@@ -441,11 +444,11 @@ namespace VehicleConnectivity.BelroVio
 
             float x = 0.0f;
             // Min and Max come from text; an unparsable or missing value leaves them at 0.
-            Single.TryParse(sensor.MinValue, out x);
+            Single.TryParse(sensor.MinValue, NumberStyles.Float, CultureInfo.InvariantCulture, out x);
             Min = x;
 
             x = 0.0f;
-            Single.TryParse(sensor.MaxValue, out x);
+            Single.TryParse(sensor.MaxValue, NumberStyles.Float, CultureInfo.InvariantCulture, out x);
             Max = x;
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Newtonsoft.Json;
 
 namespace VehicleConnectivity.BelroVio
@@ -35,7 +36,7 @@ namespace VehicleConnectivity.BelroVio
                 float value;
                 // TryParse also fails on a null or empty NumberValue, so a reply with only a text
                 // value reads as NaN.
-                if (float.TryParse(NumberValue, out value))
+                if (float.TryParse(NumberValue, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
                 {
                     return value;
                 }

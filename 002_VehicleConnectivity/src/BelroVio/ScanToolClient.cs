@@ -103,9 +103,8 @@ namespace VehicleConnectivity.BelroVio
       {
         readMsgsCTS = new CancellationTokenSource();
         // The token is passed both as the state object for ReadMessages and as the task's
-        // cancellation token. ReadMessages is async void, so readMsgsTask finishes at its first
-        // await, not when reading ends.
-        readMsgsTask = Task.Factory.StartNew(ReadMessages, readMsgsCTS.Token, readMsgsCTS.Token);
+        // cancellation token. Unwrap makes readMsgsTask finish when reading ends.
+        readMsgsTask = Task.Factory.StartNew(ReadMessages, readMsgsCTS.Token, readMsgsCTS.Token).Unwrap();
         result = Error.SUCCESS.Code;
       }
       else
@@ -116,12 +115,13 @@ namespace VehicleConnectivity.BelroVio
       return result;
     }
 
-    protected async void ReadMessages(object readMsgsCancelToken)
+    protected async Task ReadMessages(object readMsgsCancelToken)
     {
       bool reading = true;
-      // Each byte is appended as one char, so multi-byte UTF-8 characters in a reply are split
-      // into separate chars.
+      // Bytes are decoded as UTF-8; a character split across two reads is joined by the decoder.
+      var decoder = Encoding.UTF8.GetDecoder();
       var readBytes = new byte[16384];
+      var readChars = new char[readBytes.Length];
       var sbBuffer = new StringBuilder();
       var RECEIVED_MSG_SEPARATORS = new string[] { EOL };
       int readBytesCount = 0;
@@ -139,35 +139,35 @@ namespace VehicleConnectivity.BelroVio
             break;
           }
 
-          readBytesCount = await InputStream.ReadAsync(readBytes, 0, (int)readBytes.Length).ConfigureAwait(false);
+          readBytesCount = await InputStream.ReadAsync(readBytes, 0, (int)readBytes.Length, cancelToken).ConfigureAwait(false);
 
           if (readBytesCount > 0)
           {
-            for (int i = 0; i < readBytesCount; i++)
-            {
-              sbBuffer.Append((char)readBytes[i]);
-            }
+            sbBuffer.Append(readChars, 0, decoder.GetChars(readBytes, 0, readBytesCount, readChars, 0));
 
             msgReceived = sbBuffer.ToString();
 
-            // Only the text before the first EOL is kept. Anything after it in the same read, such
-            // as a second message, is dropped when the buffer is reset.
+            // Every message up to the last EOL is handed on; the text after it waits in the
+            // buffer for the rest of its message.
             if (msgReceived.Contains(EOL))
             {
               var strMsgArray = msgReceived.Split(RECEIVED_MSG_SEPARATORS, System.StringSplitOptions.None);
-              if (strMsgArray[0].Contains(AE_Defines.Commands.UPDATE_SENSOR))
+              for (int m = 0; m < strMsgArray.Length - 1; m++)
               {
-                if (OnSensorUpdate != null)
+                if (strMsgArray[m].Contains(AE_Defines.Commands.UPDATE_SENSOR))
                 {
-                  OnSensorUpdate(this, strMsgArray[0]);
+                  if (OnSensorUpdate != null)
+                  {
+                    OnSensorUpdate(this, strMsgArray[m]);
+                  }
+                }
+                else if (!string.IsNullOrWhiteSpace(strMsgArray[m]))
+                {
+                  ReceivedMsgsBuffer.Add(strMsgArray[m]);
                 }
               }
-              else if (!string.IsNullOrWhiteSpace(strMsgArray[0]))
-              {
-                ReceivedMsgsBuffer.Add(strMsgArray[0]);
-              }
-              
-              sbBuffer = new StringBuilder();
+
+              sbBuffer = new StringBuilder(strMsgArray[strMsgArray.Length - 1]);
             }
           }
           else
@@ -195,6 +195,10 @@ namespace VehicleConnectivity.BelroVio
       finally
       {
         reading = false;
+        // A reader that dies without being stopped ends the buffer, so a waiting reply read
+        // fails at once instead of waiting out its timeout.
+        if (!((CancellationToken)readMsgsCancelToken).IsCancellationRequested)
+          ReceivedMsgsBuffer.CompleteAdding();
       }
     }
 
@@ -256,18 +260,18 @@ namespace VehicleConnectivity.BelroVio
       {
         result = Defines.Error.COM_DEVICE_SOCKET_NOT_CONNECTED.Code;
       }
-      // Holds transmitLock so no write can happen while waiting for bFlushBuffer to be cleared
-      // elsewhere. The wait lasts until that happens.
+      // Holds transmitLock so no write can happen while the replies that arrive within 250 ms
+      // are thrown away.
       if (result == Defines.Error.SUCCESS.Code)
       {
         lock (transmitLock)
         {
           bFlushBuffer = true;
           Task.Delay(250).Wait();
-          while (bFlushBuffer)
+          while (ReceivedMsgsBuffer.TryTake(out _))
           {
-            Task.Delay(50).Wait();
           }
+          bFlushBuffer = false;
         }
       }
 

@@ -47,6 +47,7 @@ namespace VehicleConnectivity.Beltevo
         public AsyncReader()
         {
             buffer = new List<string>();
+            endCharacters = new char[] { '\r' };
         }
 
         public AsyncReader(Stream inStream, char[] endChars = null)
@@ -71,8 +72,10 @@ namespace VehicleConnectivity.Beltevo
                 {
                     readerDelegate = new DelAsyncReader(AsyncRead);
                 }
+                // Status is set before the loop starts, so the background loop sees Running.
+                status = ReaderStatus.Running;
                 // ReaderStopped runs as the completion callback once AsyncRead returns, setting
-                // status to Stopped and raising OnReadingStopped.
+                // status to Stopped (or keeping Error) and raising OnReadingStopped.
                 readerDelResult = System.Threading.Tasks.Task.Run(() => readerDelegate(reader)).ContinueWith(ReaderStopped);
             }
             catch (Exception )
@@ -81,9 +84,6 @@ namespace VehicleConnectivity.Beltevo
                 return Error.ERR_FAILED.Code;
             }
 
-            // Status is set after BeginInvoke, so the background loop may see a non-Running status
-            // at first and exit at once.
-            status = ReaderStatus.Running;
             return Error.SUCCESS.Code;
         }
 
@@ -101,23 +101,28 @@ namespace VehicleConnectivity.Beltevo
             // the next Read returns; a blocked Read keeps the loop alive.
             while (status == ReaderStatus.Running && sReader != null && sReader.BaseStream != null)
             {
-                sbyte cInByte = 0;
+                int cInByte = 0;
                 try
                 {
-                    // Read returns -1 at end of stream, which becomes (char)0xFFFF and is
-                    // appended; the loop does not exit on end of stream by itself.
-                    cInByte = (sbyte)sReader.Read();
+                    // Read returns -1 at end of stream, which ends the loop.
+                    cInByte = sReader.Read();
+                    if (cInByte < 0)
+                        break;
                     str.Append((char)cInByte);
                 }
                 catch (Exception )
                 {
+                    // A failed read ends the loop and leaves the error in status.
+                    status = ReaderStatus.Error;
+                    break;
                 }
 
                 // A line is cut at the first end character seen, and the end character stays at
                 // the end of the stored string. Default end set is just '\r'.
                 if (str.ToString().IndexOfAny(endCharacters) > -1)
                 {
-                    buffer.Add(str.ToString());
+                    lock (buffer)
+                        buffer.Add(str.ToString());
                     str.Clear();
                 }
             }
@@ -126,7 +131,8 @@ namespace VehicleConnectivity.Beltevo
 
         protected void ReaderStopped(IAsyncResult ar)
         {
-            status = ReaderStatus.Stopped;
+            if (status != ReaderStatus.Error)
+                status = ReaderStatus.Stopped;
             if (OnReadingStopped != null)
             {
                 OnReadingStopped();
@@ -135,7 +141,8 @@ namespace VehicleConnectivity.Beltevo
 
         public void ClearBuffer()
         {
-            buffer.Clear();
+            lock (buffer)
+                buffer.Clear();
         }
 
         /// <summary>
@@ -143,6 +150,7 @@ namespace VehicleConnectivity.Beltevo
         /// </summary>
         public string GetFirst()
         {
+            lock (buffer)
             if (buffer.Count > 0)
             {
                 string tmp = buffer[0];
@@ -155,6 +163,7 @@ namespace VehicleConnectivity.Beltevo
 
         public string GetLast()
         {
+            lock (buffer)
             if (buffer.Count > 0)
             {
                 string tmp = buffer[buffer.Count - 1];
@@ -170,6 +179,7 @@ namespace VehicleConnectivity.Beltevo
         /// </summary>
         public string GetAt(int index)
         {
+            lock (buffer)
             if (buffer.Count > index)
             {
                 string tmp = buffer[index];
@@ -185,6 +195,7 @@ namespace VehicleConnectivity.Beltevo
         /// </summary>
         public string PeekAt(int index)
         {
+            lock (buffer)
             if (buffer.Count > index)
             {
                 string tmp = buffer[index];

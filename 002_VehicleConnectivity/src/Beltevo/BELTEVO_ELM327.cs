@@ -65,7 +65,7 @@ namespace VehicleConnectivity.Beltevo
             this.InputStream = inputStream;
             this.OutputStream = outputStream;
             this.logger = _logger;
-            logger = _logger;
+            logger = _logger ?? new NativeLogger(deviceName);
             this.ReceivedMsgsBuffer = new BlockingCollection<string>();
             this.beltevoLock = new Object();
             this.readMsgsTask = null;
@@ -211,11 +211,10 @@ namespace VehicleConnectivity.Beltevo
             int retryCount = 2;
             bool found = false;
 
-            // There are two outer attempts, each resending 0100. retryCount is not reset, so the
-            // second attempt resends but skips the read loop. Only the two reads of the first
-            // attempt happen in total.
+            // There are two outer attempts, each resending 0100 and reading up to twice.
             for (int busIntializationCount = 0; busIntializationCount < 2; busIntializationCount++)
             {
+                retryCount = 2;
                 try
                 {
                     ret = WriteBeltevoMsg(new BELTEVO_Msg("0100"), 0); //Send PID 0100 Request
@@ -405,7 +404,7 @@ namespace VehicleConnectivity.Beltevo
 
             // This makes up to two waits of readTimeout each. numReadMessagesRetries is shared
             // with the reader thread.
-            while ((numReadMessagesRetries++ < 2) && (error != Error.SUCCESS.Code))
+            while ((Interlocked.Increment(ref numReadMessagesRetries) <= 2) && (error != Error.SUCCESS.Code))
             {
                 error = ReadMessage(out msgString, readTimeout);
             }
@@ -606,8 +605,8 @@ namespace VehicleConnectivity.Beltevo
 
         public int SetCAN_ExtendedAddr(byte address)
         {
-            // The address is written in decimal here, not hex. For example, 18 becomes "ATCEA18".
-            string extendAddr = "ATCEA" + address.ToString() + '\r';
+            // The address is written in hex, as the adapter reads it. For example, 18 becomes "ATCEA12".
+            string extendAddr = "ATCEA" + address.ToString("X2") + '\r';
             return executeIOCTLCommand(extendAddr);
         }
 
@@ -768,8 +767,6 @@ namespace VehicleConnectivity.Beltevo
 
                 case ConfigurationParameters.RECV_ADDRESS:
                     configName = "ATSR";
-                    // The supplied address is ignored and "16" is always sent.
-                    value = "16"; //ECU ID (always 10 Hex)
                     break;
 
                 case ConfigurationParameters.FLOW_CONTROL_MSG:
@@ -1225,8 +1222,6 @@ namespace VehicleConnectivity.Beltevo
                         // which is what the adapter expects.
                         sw.Write(txMsg.ToCharArray());
                     }
-                    // logger is used without a null check here and in other places, although the
-                    // constructor allows a null logger.
                     logger.LogInfo("txMsg:" + txMsg);
 
                     ret = (int)Error.SUCCESS.Code;
@@ -1374,10 +1369,8 @@ namespace VehicleConnectivity.Beltevo
 
                     if (t.Result > 0)
                     {
-                        // The postfix decrement hands back the old value, which is then assigned
-                        // straight back, so the count is never lowered here. It is reset to zero
-                        // only when it was already zero or negative.
-                        numReadMessagesRetries = (numReadMessagesRetries > 0) ? numReadMessagesRetries-- : 0;
+                        // Data arriving gives a waiting caller one more wait.
+                        if (numReadMessagesRetries > 0) Interlocked.Decrement(ref numReadMessagesRetries);
 
                         // Bytes are cast one by one to char. Multibyte UTF-8 sequences are split
                         // into single chars, which matches an adapter that replies in ASCII.
@@ -1401,6 +1394,14 @@ namespace VehicleConnectivity.Beltevo
                             }
                         }
 
+                    }
+                    else
+                    {
+                        // Nothing was read (a closed stream reads zero bytes at once): wait as for
+                        // a pending read, so the loop does not spin and a stop is still seen.
+                        if (((CancellationToken)readMsgsCancelToken).IsCancellationRequested)
+                            return;
+                        Task.Delay(5).Wait();
                     }
                 }
             }
@@ -1568,9 +1569,7 @@ namespace VehicleConnectivity.Beltevo
                 {
                     ret = (int)Error.COM_DEVICE_SOCKET_NOT_CONNECTED.Code;
                 }
-                // An ObjectDisposedException code is overwritten by the else branch that follows,
-                // so it ends up as ERR_INVALID_PARAMETERS.
-                if (ex is InvalidOperationException)
+                else if (ex is InvalidOperationException)
                 {
                     ret = (int)Error.ERR_RESOURCE_NOT_AVAILABLE.Code;
                 }

@@ -78,8 +78,7 @@ namespace VehicleConnectivity.Beltevo
                 case BeltevoUtil.ISO14230_FAST_INIT:
                 ret = new BusProtocols(BeltevoUtil.ISO14230_FAST_INIT, "ISO 14230-4 KWP",
                                 BaudRates.BR_10400, BusPins.J1962_PINS_7_15);
-                // The fast-init protocol also gets FIVE_BAUD_INIT.
-                ret.InitializationType = BeltevoUtil.FIVE_BAUD_INIT;
+                ret.InitializationType = BeltevoUtil.FAST_INIT;
                 break;
 
                 case BeltevoUtil.ISO15765_11_BIT:

@@ -15,6 +15,8 @@ namespace VehicleConnectivity.Beltevo
     public class DemoStream : Stream
     {
         private long readPosition;
+        // Set when a reply (even an empty one) is made, cleared when its prompt is read.
+        private bool replyReady;
         private List<byte> readBuffer;
         private List<byte> writeBuffer;
         private Random rand;
@@ -322,6 +324,7 @@ namespace VehicleConnectivity.Beltevo
             // this, the first frame is the short one, zero-padded to 8 hex digits, and a
             // 17-character VIN gives 5 frames, "490201" to "490205".
             vinChars.Reverse();
+            line = "";
             for (int j = 0; j < vinChars.Count; j++)
             {
                 if(j % 4 == 0 && j != 0){
@@ -414,10 +417,6 @@ namespace VehicleConnectivity.Beltevo
             string buffer = "";
             string dataCAN = "";
             List<string> storedDTCs = isPending ? this.pendingDTCs : this.storedDTCs;
-            // This clears the pending non-CAN data even when the stored list is being rebuilt. The
-            // pending branch below sets it again, so the effect only shows between this line and
-            // the end of a stored-list rebuild.
-            pendingDTCsData = "";
             if (storedDTCs.Count == 0)
                 buffer = dataCAN = "NODATA";
             else
@@ -500,9 +499,9 @@ namespace VehicleConnectivity.Beltevo
                         }
                         dataCANLine += storedDTCs[i];
                     }
-                    // PadLeft puts the zeros in front of the mode byte here. The single-frame
-                    // branch uses PadRight, so the two formats differ.
-                    buffer += dataCANLine.PadLeft(14, '0');
+                    // The last line is padded with zeros after its codes, as in the single-frame
+                    // branch.
+                    buffer += dataCANLine.PadRight(14, '0');
                 }
                 buffer = buffer.TrimEnd('\r');
                 dataCAN = dataCAN.TrimEnd('\r');
@@ -643,7 +642,7 @@ namespace VehicleConnectivity.Beltevo
                         {
                             // force a 10ms delay if we're reloading the read buffer.
                             // we don't want to clear it out too fast!
-                            if (readPosition == 0)
+                            if (readPosition == 0 && !replyReady)
                             {
                                 Task.Delay(10).Wait();
                                 currTimeout -= 10;
@@ -662,6 +661,7 @@ namespace VehicleConnectivity.Beltevo
                                 retVal++;
                                 readBuffer.Clear();
                                 readPosition = 0;
+                                replyReady = false;
                                 break;
                             }
                         }
@@ -756,6 +756,7 @@ namespace VehicleConnectivity.Beltevo
             writeBuffer.Clear();
             readBuffer.Clear();
             readPosition = 0;
+            replyReady = true;
 
             #region com check
             // An empty read buffer means the next read returns only the '>' prompt.
@@ -1028,7 +1029,7 @@ namespace VehicleConnectivity.Beltevo
                     break;
                 // seconds since MIL was activated. 0000 if MIL was not activated.
                 case 0x4D:
-                    if (_milStatus)
+                    if (!_milStatus)
                         retVal = "0000";
                     else
                     {

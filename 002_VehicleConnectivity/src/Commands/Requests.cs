@@ -69,7 +69,9 @@ namespace VehicleConnectivity.Commands
             {
                 foreach (BELTEVO_Msg resp in RespMsgs)
                 {
-                    newByte |= resp.MsgData[index];
+                    // A message too short for the index adds nothing.
+                    if (index < resp.MsgData.Length)
+                        newByte |= resp.MsgData[index];
                 }
             }
             catch (IndexOutOfRangeException)
@@ -96,14 +98,14 @@ namespace VehicleConnectivity.Commands
             //Use 0 end index if it is not set.  0 means message length
             if (endIndex == 0)
             {
-                endIndex = RespMsgs[0].MsgData.Length - 1;
+                endIndex = RespMsgs[0].MsgData.Length;
             }
 
             //create the initial array for return
             aggregatedData = new byte[endIndex - startIndex];
             for (int i = 0; i < aggregatedData.Length; i++)
             {
-                aggregatedData[i] = AggregateByteFromAllResponses(i);
+                aggregatedData[i] = AggregateByteFromAllResponses(startIndex + i);
             }
 
             return aggregatedData;

@@ -91,6 +91,8 @@ namespace VehicleConnectivity.Defines
                 e = Error.COM_ERR_FAILED;
             else if (errorCode == Error.ERR_INIT_FAILED.Code)
                 e = Error.ERR_INIT_FAILED;
+            else if (errorCode == Error.ERR_TRANSMIT_ERROR.Code)
+                e = Error.ERR_TRANSMIT_ERROR;
             else if (errorCode == Error.COM_BT_NOT_SUPPORTED.Code)
                 e = Error.COM_BT_NOT_SUPPORTED;
             else if (errorCode == Error.COM_BT_NOT_ENABLED.Code)
@@ -140,7 +142,7 @@ namespace VehicleConnectivity.Defines
         /// free offset before adding one so codes stay unique.
         /// </summary>
         public static readonly Error ERR_RESOURCE_NOT_AVAILABLE = new Error(_OBD_COMMAND_FAILED_BASE + 13, "Resource not available.");
-        public static readonly Error ERR_INVALID_RESPONSE = new Error(_OBD_COMMAND_FAILED_BASE + 14, "Resource not available.");
+        public static readonly Error ERR_INVALID_RESPONSE = new Error(_OBD_COMMAND_FAILED_BASE + 14, "Invalid response.");
         public static readonly Error ERR_INVALID_PARAMETERS = new Error(_OBD_COMMAND_FAILED_BASE + 3, "OBD command not supported for this vehicle.");
 
         public static readonly Error ERR_INVALID_PROTOCOL_ID = new Error(_OBD_COMMAND_FAILED_BASE + 4, "Vehicle does not support this protocol");
@@ -160,11 +162,8 @@ namespace VehicleConnectivity.Defines
         public static readonly Error ERR_DEVICE_IN_USE = new Error(_OBD_COMMAND_FAILED_BASE + 9, "Device in use");
         public static readonly Error ERR_DEVICE_NOT_CONNECTED = new Error(_OBD_COMMAND_FAILED_BASE + 10, "Not connected to OBD Device");
         public static readonly Error ERR_BUFFER_EMPTY = new Error(_OBD_COMMAND_FAILED_BASE + 11, "No Messages");
-        public static readonly Error ERR_BUFFER_OVERFLOW = new Error(_OBD_COMMAND_FAILED_BASE + 12, "Device in use");
+        public static readonly Error ERR_BUFFER_OVERFLOW = new Error(_OBD_COMMAND_FAILED_BASE + 12, "Buffer overflow");
         
-        /// <summary>
-        /// This code is not in the getError chain, so looking up 0x070F returns ERROR_UNKNOWN.
-        /// </summary>
         public static readonly Error ERR_TRANSMIT_ERROR = new Error(_OBD_COMMAND_FAILED_BASE + 15, "Tramission Error");
         public static readonly Error ERR_INIT_FAILED = new Error(_OBD_COMMAND_FAILED_BASE + 21, "Bus Initialization Error");
 

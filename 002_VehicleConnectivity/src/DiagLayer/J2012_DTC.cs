@@ -13,14 +13,13 @@ namespace VehicleConnectivity.DiagLayer
     public class J2012_Dtc
     {
         /// <summary>
-        /// The display number comes from the decimal text of the raw short, not its hex form, and a
-        /// negative raw value begins with '-', which int.Parse rejects as hex.
+        /// The display number comes from the four hex digits of the raw short.
         /// </summary>
         public J2012_Dtc(short dtcNumber, byte dtcSymptomByte = 0)
         {
             RawDtcNumber = dtcNumber;
             RawDtcSymptomByte = dtcSymptomByte;
-            DtcNumber = J2012_Dtc.ParseDTC_Number(RawDtcNumber.ToString());
+            DtcNumber = J2012_Dtc.ParseDTC_Number(RawDtcNumber.ToString("X4"));
             DtcSymptomByte = RawDtcSymptomByte.ToString();
         }
 

@@ -8,7 +8,7 @@ namespace VehicleConnectivity.Util
     {
         public static readonly BusPins J1962_PIN_2 = new BusPins(2, "PIN_2");
         public static readonly BusPins J1962_PINS_2_10 = new BusPins(522, "PINS_2_10");
-        public static readonly BusPins J1962_PINS_7_15 = new BusPins(1792, "PINS_7_15");
+        public static readonly BusPins J1962_PINS_7_15 = new BusPins(1807, "PINS_7_15");
         public static readonly BusPins J1962_PINS_6_14 = new BusPins(1550, "PINS_6_14");
         public static readonly BusPins J1962_PINS_3_11 = new BusPins(779, "PINS_3_11");
         public static readonly BusPins J1962_PINS_12_13 = new BusPins(3085, "PINS_12_13");

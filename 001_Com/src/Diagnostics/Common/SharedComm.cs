@@ -112,7 +112,7 @@ namespace Diagnostics.Common
             {
                 Task dh = Task.Run(() =>
                 {
-                    _instance.KillConnection();
+                    _instance.KillConnection().Wait();
                 });
                 dh.Wait();
             }
@@ -846,7 +846,7 @@ namespace Diagnostics.Common
         /// _disconnecting is cleared only after that task finishes, which re-enables drop handling
         /// in AE_ReceiveError.
         /// </summary>
-        public async void KillConnection()
+        public async Task KillConnection()
         {
             Action _kc_callback = () =>
             {

@@ -146,9 +146,9 @@ namespace VehicleConnectivity.Commands.Obd
 
             foreach (ObdEmissionMonitor continuousMonitor in ContinuousMonitorsList)
             {
-                // The continuous status flag is tested against the continuous byte, e.g. misfire
-                // 0x10 against byte 3.
-                if ((continuousMonitor.MonitorStatus == ObdEmissionMonitor.NOT_COMPLETE) && ((continuousMonStatus & continuousMonitor.StatusBitFlag) == 0x00))
+                // The continuous enable bit, four places below the status flag, is tested against
+                // the continuous byte, e.g. misfire 0x01 against byte 3.
+                if ((continuousMonitor.MonitorStatus == ObdEmissionMonitor.NOT_COMPLETE) && ((continuousMonStatus & (continuousMonitor.StatusBitFlag >> 4)) == 0x00))
                 {
                     continuousMonitor.MonitorStatus = ObdEmissionMonitor.DISABLED;
                 }

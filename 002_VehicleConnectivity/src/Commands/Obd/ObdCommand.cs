@@ -162,7 +162,6 @@ namespace VehicleConnectivity.Commands.Obd
                 case 0x1D:
                 case 0x20:
                 case 0x40:
-                case 0x46:
                 case 0x60:
                 case 0x80:
                 case 0xA0:
@@ -1102,7 +1101,7 @@ namespace VehicleConnectivity.Commands.Obd
                         case (0x59):
                             VehParameter.ParameterData = (float)System.Math.Round((
                                 (VehParameter.IsImperialUnits == true ? 0.1450377F : 1) *
-                                (RespMsgs[0].MsgData[StartDataIndex] * 256 + RespMsgs[0].MsgData[StartDataIndex + 1])), 3);
+                                (RespMsgs[0].MsgData[StartDataIndex] * 256 + RespMsgs[0].MsgData[StartDataIndex + 1]) * 10), 3);
                             break;
                         case (0x211):
                         case (0x212):

@@ -158,7 +158,7 @@ namespace Com.Cymerio.Diagnostics {
 					resultString = "";
 					status = 2;
 				}
-				outputData = "{"+string.Format("vin: '{0}', error: {1}", resultString ?? "", status)+"}";
+				outputData = "{"+string.Format("vin: {0}, error: {1}", Newtonsoft.Json.JsonConvert.ToString(resultString ?? "", '\''), status)+"}";
 				javaScriptInterface.vinScanResultCallback (outputData);
 			}
         }
@@ -177,6 +177,8 @@ namespace Com.Cymerio.Diagnostics {
 			base.OnDestroy();
 			Log.Verbose (TAG, "OnDestroy");
             this.UnregisterReceiver(networkChangeReceiver);
+            // The Bluetooth receiver may already have unregistered itself.
+            try { this.UnregisterReceiver(bluetoothStatusChangeReceiver); } catch (Java.Lang.IllegalArgumentException) { }
 		}
 
         protected override void OnStart()
@@ -188,6 +190,8 @@ namespace Com.Cymerio.Diagnostics {
             btStatusChangeIntentFilter.AddAction(BluetoothDevice.ActionAclDisconnected);
             btStatusChangeIntentFilter.AddAction(BluetoothAdapter.ActionStateChanged);
             btStatusChangeIntentFilter.AddAction(BluetoothDevice.ActionBondStateChanged);
+            // The receiver stays registered while stopped; an earlier start's registration is replaced, not doubled.
+            try { this.UnregisterReceiver(bluetoothStatusChangeReceiver); } catch (Java.Lang.IllegalArgumentException) { }
             this.RegisterReceiver(bluetoothStatusChangeReceiver, new IntentFilter(btStatusChangeIntentFilter));
             visible = true;
         }
@@ -280,6 +284,11 @@ namespace Com.Cymerio.Diagnostics {
 						handler.Proceed(uuid, "CYMERIO");
 						return;
 					}
+					handler.Cancel();
+					AuthRequestCounter = 0;
+				}
+				else {
+					// Past five answers the credentials are taken as refused: the load is cancelled.
 					handler.Cancel();
 					AuthRequestCounter = 0;
 				}

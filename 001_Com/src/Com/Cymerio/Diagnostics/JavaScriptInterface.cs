@@ -611,7 +611,7 @@ namespace Com.Cymerio.Diagnostics
 
                 foreach (var s in param.SupportedFocusModes)
                 {
-                    if (s.Contains("auto") || s.Contains("continous"))
+                    if (s.Contains("auto") || s.Contains("continuous"))
                     {
                         cameraReady = 1;
                     }

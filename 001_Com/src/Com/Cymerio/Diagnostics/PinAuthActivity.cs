@@ -72,8 +72,10 @@ namespace Com.Cymerio.Diagnostics {
             RegisterReceiver(networkStatus, new IntentFilter("android.net.conn.CONNECTIVITY_CHANGE"));
             Storage.SetContext(Android.App.Application.Context);
             SetContentView(Resource.Layout.pin_authentication);
+            // The controls (and the terms WebView) are set up here on the UI thread; only the
+            // checks, which talk to the server, run on a worker thread.
+            LoadControls();
             Thread thr2 = new Thread(() => {
-                LoadControls();
                 PerformChecks();
             });
             thr2.Start();
@@ -81,8 +83,9 @@ namespace Com.Cymerio.Diagnostics {
 
 
         private void NetworkStatus_OnNetworkStatusChange(object sender, bool connected) {
+            // The broadcast arrives on the UI thread; the checks' request runs on a worker thread.
             if (connected && controlsLoaded)
-                PerformChecks();
+                new Thread(PerformChecks).Start();
         }
 
         private void LoadControls() {
@@ -436,7 +439,9 @@ namespace Com.Cymerio.Diagnostics {
                     }
                     if (accept == "application/json" && message.Contains("description")) {
                         var descriptionObj = message.Substring(message.IndexOf("\"description\":"));
-                        resp = descriptionObj.Substring(0, descriptionObj.IndexOf("\",")).Replace("\"description\":\"", "");
+                        // The value is the text between the next pair of quotes, whether or not
+                        // another field follows it.
+                        resp = descriptionObj.Split('"')[3];
                     } else if (message.Contains("<p>")) {
                         var descriptionObj = message.Substring(message.IndexOf("<p>"));
                         var description = descriptionObj.Substring(0, descriptionObj.IndexOf("</p>"));

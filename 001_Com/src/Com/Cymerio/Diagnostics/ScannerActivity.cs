@@ -211,6 +211,7 @@ namespace Com.Cymerio.Diagnostics
             {
                 _camera.SetPreviewCallback(null);
                 _viewer.Holder.RemoveCallback(_viewer);
+                cameraPreview.RemoveView(_viewer);
                 _camera.Release();
                 // Setting the field to null makes any pending DoAutoFocus post do nothing.
                 _camera = null;

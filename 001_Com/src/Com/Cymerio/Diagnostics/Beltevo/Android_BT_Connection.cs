@@ -138,8 +138,9 @@ namespace Com.Cymerio.Diagnostics.Beltevo
 				{
 					error = Error.COM_DEVICE_SCANNING_FAILED.Code;
 				}
-				// A new receiver is made on each call; CancelDeviceDiscovery only unregisters the
-				// most recent one.
+				// A new receiver is made on each call; the previous one is unregistered first.
+				if (ScanningReceiver != null)
+					CancelDeviceDiscovery();
 				ScanningReceiver = new BluetoothScanningReceiver(AppContext);
 				lock (lockObject)
 				{
@@ -183,6 +184,7 @@ namespace Com.Cymerio.Diagnostics.Beltevo
 				{
 					BT_Adapter.CancelDiscovery();
 					AppContext.UnregisterReceiver(ScanningReceiver);
+					ScanningReceiver = null;
 					error = Error.SUCCESS.Code;
 				}
 			}
@@ -417,6 +419,8 @@ namespace Com.Cymerio.Diagnostics.Beltevo
 						if (loops > (max_loops - 1))
 						{
 							BT_Socket.Close();
+							// The closed socket is dropped, so a later connect opens a new one.
+							BT_Socket = null;
 						}
 						else
 						{
@@ -465,7 +469,7 @@ namespace Com.Cymerio.Diagnostics.Beltevo
 				BT_Socket = null;
 				return Error.SUCCESS.Code;
 			}
-			catch (IOException e)
+			catch (Java.IO.IOException e)
 			{
 				if (e != null)
 				{

@@ -122,7 +122,9 @@ namespace Com.Cymerio.Diagnostics.Beltevo
 		{
 			Android.Util.Log.Verbose(TAG, "service onDestroy");
 			base.OnDestroy();
-			// Ends the handler thread, which drops any pending poll and stream messages.
+			// Ends a running stream loop and the handler thread, which drops any pending poll and
+			// stream messages.
+			bScanning = false;
 			mServiceLooper.Quit();
 		}
 
@@ -146,6 +148,9 @@ namespace Com.Cymerio.Diagnostics.Beltevo
 			}
 			// Stop pinging VCI for status
 			StopReadVehicleData();
+			// Set before the message is sent, so a stop that comes before the handler runs it
+			// is not undone.
+			bScanning = true;
 			Message msg = mServiceHandler.ObtainMessage();
 			msg.What = BeltevoService.DataDisplay;
 			msg.Obj = pids;
@@ -155,8 +160,8 @@ namespace Com.Cymerio.Diagnostics.Beltevo
 		/*  Methods for CLEAN SHUTDOWN */
 		public void ShutdownService()
 		{
-			StopReadVehicleData();
 			StopReadDataList();
+			StopReadVehicleData();
 		}
 		/// <summary>
 		/// End Reading Data Stream
@@ -179,7 +184,9 @@ namespace Com.Cymerio.Diagnostics.Beltevo
 		public void StartReadVehicleData()
 		{
 			bUpdateVehicleParameters = true;
-			// The first poll runs after 2000 ms, then every 3000 ms.
+			// The first poll runs after 2000 ms, then every 3000 ms; a poll already waiting is
+			// replaced, so only one chain runs.
+			mServiceHandler.RemoveCallbacks(updateVehicleStatus);
 			mServiceHandler.PostDelayed(updateVehicleStatus, 2000);
 		}
 
@@ -260,9 +267,8 @@ namespace Com.Cymerio.Diagnostics.Beltevo
 						var cmds = BeltevoService.vehicleConnection.GetCommandsForDataList(pids);
 						// Builds a data list from the command list and 20000.
 						var datalist = new DataList(cmds, 20000);
-						// Set on the handler thread just before the loop; StopReadDataList clears
-						// it from another thread to end the loop.
-						BeltevoService.bScanning = true;
+						// StartReadDataList set bScanning; StopReadDataList clears it from another
+						// thread to end the loop.
 						executeCommands(datalist);
 						break;
 					case BeltevoService.StopDataDisplay:

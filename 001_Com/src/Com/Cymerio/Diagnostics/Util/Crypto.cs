@@ -227,7 +227,8 @@ namespace Com.Cymerio.Diagnostics.Util
 		 */
 		public static byte[] padPkcs1(byte[] bytes, int keySize)
 		{
-			if (bytes.Length > keySize)
+			// keySize is in bits; the block holds at most keySize / 8 - 3 data bytes
+			if (bytes.Length > keySize / 8 - 3)
 			{
 				throw new IllegalArgumentException("Data too long");
 			}

@@ -16,7 +16,7 @@ namespace Com.Cymerio.Diagnostics.Util {
 		public StatusHandler() {}
 		public StatusHandler(Looper looper) : base(looper) {}
 
-		public void handleMessage(Message message) {
+		public override void HandleMessage(Message message) {
 			
 			switch (message.What) {
 				case DID_START:

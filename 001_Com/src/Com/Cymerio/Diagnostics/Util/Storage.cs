@@ -209,7 +209,7 @@ namespace Com.Cymerio.Diagnostics.Util
 		static string _writeFolder;
 		static string _writeFile;
 		static WriteQueue<string> _writeQueue;
-		static bool _writing = false;
+		static int _writing = 0;
 
 		/// <summary>
 		/// Returns at once; the text is written later on a pool thread, in enqueue order, with an
@@ -224,13 +224,9 @@ namespace Com.Cymerio.Diagnostics.Util
 		{
 			// A drain already in progress also picks up items enqueued during it, because its loop
 			// re-checks Count.
-			if(_writing)
-				return;
-
-			// The flag is checked and set on whatever thread enqueued, so two threads enqueuing at
-			// the same moment can both start a drain; the queue still hands each item to only one
-			// of them.
-			_writing = true; // reset once the queue has been written out
+			// The flag is checked and set in one step, so only one drain runs at a time.
+			if (System.Threading.Interlocked.Exchange(ref _writing, 1) == 1)
+				return; // reset once the queue has been written out
 			if (_drainQueue == null)
 			{
 				_drainQueue = () =>
@@ -247,9 +243,19 @@ namespace Com.Cymerio.Diagnostics.Util
 				};
 			}
 				
-			await Task.Run(_drainQueue);
-			// Cleared only after the drain finishes, so the next enqueue starts a new drain.
-			_writing = false;
+			try
+			{
+				await Task.Run(_drainQueue);
+			}
+			catch (Exception)
+			{
+				// A log file that cannot be written (no storage) loses the line, not the app.
+			}
+			// Cleared only after the drain finishes, so the next enqueue starts a new drain; a line
+			// enqueued while the drain was ending starts one here.
+			_writing = 0;
+			if (!_writeQueue.IsEmpty)
+				OnWriteEnqueue(sender, item);
 		}
 
 		static Action _drainQueue;
