@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Reflection;
+using Android.App;
+using Android.Content;
+using AndroidStandIn;
 using Com.Cymerio.Diagnostics;
 using Xunit;
 
@@ -30,6 +33,14 @@ namespace Tests.App
             Assert.Equal("NativeInterface.vinScanCode({vin: '1G1ZD5E07CF000000', error: 0})",
                 UntilScript(Host, "NativeInterface.vinScanCode(")[0]);
             Assert.IsType<DiagnosticsProActivity>(Host.Current);
+
+            // whatever the scanned text holds, it reaches the page as one quoted string
+            var activity = Host.Current;
+            var scan = typeof(DiagnosticsProActivity).GetField("REQUEST_BARCODE_SCAN", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(activity);
+            var result = new Intent().PutExtra("KEY_SCAN_RESULT", "O'NEIL \\ 42");
+            Phone.OnUiThread(() => typeof(DiagnosticsProActivity).GetMethod("OnActivityResult", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(activity, new object[] { scan, Result.Ok, result }));
+            Assert.Equal(@"NativeInterface.vinScanCode({vin: 'O\'NEIL \\ 42', error: 0})", UntilScript(Host, "NativeInterface.vinScanCode(", 2)[1]);
         }
 
         [Fact]

@@ -29,6 +29,40 @@ namespace Tests.App
             var folder = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath;
             Until(() => Directory.GetFiles(folder, "log_*.txt").Any(f => File.ReadAllText(f).Contains("loss of comm")), "the log file");
             Assert.DoesNotContain("not to file", File.ReadAllText(Directory.GetFiles(folder, "log_*.txt").Single()));
+
+            // without storage the line is lost, not the app, and lines are written again once storage is back
+            var logger = new Logger("BELTEVO", true, true);
+            Directory.Delete(folder, true);
+            logger.LogError("no storage");
+            Host.Settle(500);
+            Directory.CreateDirectory(folder);
+            logger.LogError("storage back");
+            Until(() => Directory.GetFiles(folder, "log_*.txt").Any(f => File.ReadAllText(f).Contains("storage back")), "the log file again");
+        }
+
+        class Status : StatusHandler
+        {
+            public readonly System.Collections.Generic.List<string> Seen = new System.Collections.Generic.List<string>();
+            public Status() : base(Android.OS.Looper.MainLooper) { }
+            public override void onDidStart(Android.OS.Message message) { lock (Seen) Seen.Add("start"); }
+            public override void onDidSucced(Android.OS.Message message) { lock (Seen) Seen.Add("succeed"); }
+            public override void onDidClosed(Android.OS.Message message) { lock (Seen) Seen.Add("closed"); }
+            public override void onDidError(Android.OS.Message message) { lock (Seen) Seen.Add("error"); }
+        }
+
+        [Fact]
+        public void StatusHandler_SendsEachMessageToItsCallback()
+        {
+            Boot();
+            var handler = new Status();
+            foreach (var what in new[] { StatusHandler.DID_START, StatusHandler.DID_ERROR, StatusHandler.DID_SUCCEED, StatusHandler.DID_CLOSED })
+            {
+                var message = handler.ObtainMessage();
+                message.What = what;
+                handler.SendMessage(message);
+            }
+            Until(() => { lock (handler.Seen) return handler.Seen.Count == 4; }, "the four callbacks");
+            Assert.Equal(new[] { "start", "error", "succeed", "closed" }, handler.Seen);
         }
 
         static string Attempt(Func<string> decrypt)

@@ -56,6 +56,10 @@ namespace Tests.App
             Assert.Equal("cancel", Host.Auth("repair.example", "api").Answer);
             Host.Call("storeUUID", "AND-1234");
             Assert.Equal("proceed AND-1234:CYMERIO CYMERIO", Host.Auth("repair.example", "api").Answer);
+            // five answers are given in a row; a sixth challenge means they were refused, and it is cancelled
+            for (int i = 0; i < 4; i++)
+                Assert.StartsWith("proceed", Host.Auth("repair.example", "api").Answer);
+            Assert.Equal("cancel", Host.Auth("repair.example", "api").Answer);
         }
 
         [Fact]

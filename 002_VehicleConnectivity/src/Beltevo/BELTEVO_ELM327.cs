@@ -99,7 +99,6 @@ namespace VehicleConnectivity.Beltevo
             this.filterList = new List<MsgFilter>();
 
             // The reader starts from the constructor, before a derived constructor has run.
-            // ReadMessages uses logger without a null check.
             if (this.InputStream != null)
             {
                 //Start the Read Messages thread

@@ -754,9 +754,9 @@ namespace VehicleConnectivity.Beltevo
             if (string.IsNullOrEmpty(com))
                 return;
             writeBuffer.Clear();
+            replyReady = false;
             readBuffer.Clear();
             readPosition = 0;
-            replyReady = true;
 
             #region com check
             // An empty read buffer means the next read returns only the '>' prompt.
@@ -764,6 +764,7 @@ namespace VehicleConnectivity.Beltevo
             {
                 // '\r' or other unrecognized single character input
                 readBuffer.Clear();
+                replyReady = true;
                 return;
             }
             #endregion check
@@ -773,6 +774,7 @@ namespace VehicleConnectivity.Beltevo
                 com = com.Remove(com.IndexOf('\r'));
             var response = GetCommandResult(com);
             readBuffer = new List<byte>(Encoding.UTF8.GetBytes(response));
+            replyReady = true;
         }
 
         // returns the response the ELM327 would give to a command.
