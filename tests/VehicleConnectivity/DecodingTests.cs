@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Threading;
 using VehicleConnectivity.BelroVio;
 using VehicleConnectivity.Beltevo;
 using VehicleConnectivity.Commands;
@@ -95,6 +96,17 @@ namespace Tests.VehicleConnectivity
             Assert.Equal(ObdEmissionMonitor.NOT_COMPLETE, sinceClear.ContinuousMonitorsList[0].MonitorStatus);
             sinceClear.CheckForDisabledMonitorStatus(Reply(1, 0x41, "414100000000"));
             Assert.Equal(ObdEmissionMonitor.DISABLED, sinceClear.ContinuousMonitorsList[0].MonitorStatus);
+        }
+
+        [Fact]
+        public void MonitorReset_ReachesEveryListener()
+        {
+            var emissions = new EmissionsData();
+            int heard = 0;
+            emissions.OnMonitorsReset += () => Interlocked.Increment(ref heard);
+            emissions.OnMonitorsReset += () => Interlocked.Increment(ref heard);
+            emissions.ResetMonitors();
+            Assert.True(SpinWait.SpinUntil(() => Volatile.Read(ref heard) == 2, 5000));
         }
 
         [Fact]
