@@ -642,7 +642,8 @@ namespace VehicleConnectivity.Beltevo
                         {
                             // force a 10ms delay if we're reloading the read buffer.
                             // we don't want to clear it out too fast!
-                            if (readPosition == 0 && !replyReady)
+                            // An empty reply that is ready goes straight to its prompt.
+                            if (readPosition == 0 && !(replyReady && readBuffer.Count == 0))
                             {
                                 Task.Delay(10).Wait();
                                 currTimeout -= 10;
