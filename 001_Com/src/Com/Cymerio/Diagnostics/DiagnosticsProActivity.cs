@@ -52,7 +52,7 @@ namespace Com.Cymerio.Diagnostics {
       		webSettings = webView.Settings;
 			webSettings.DomStorageEnabled = true;
 			webSettings.DatabaseEnabled = true;
-			if ((int)Build.VERSION.SdkInt < 19) { //Kitkat and above sets location automatically
+			if (Build.VERSION.SdkInt < BuildVersionCodes.Kitkat) { //Kitkat and above sets location automatically
 				webSettings.DatabasePath = "/data/data/" + webView.Context.PackageName + "/databases/";
 			}
 			webSettings.JavaScriptEnabled = true;
@@ -61,11 +61,11 @@ namespace Com.Cymerio.Diagnostics {
 			webSettings.SetRenderPriority (WebSettings.RenderPriority.High);
 			webSettings.SetPluginState (WebSettings.PluginState.OnDemand);
 			webSettings.UserAgentString = "CYMERIO_MOBILE_8675309 (audience:pro; minYear:1982; maxYear:0; ga:Android)";
-            if ((int)Build.VERSION.SdkInt >= 16)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Jellybean)
             {
           	  webSettings.AllowUniversalAccessFromFileURLs = true;
             }
-            if ((int)Build.VERSION.SdkInt >= 19 && (ApplicationInfo.Flags & ApplicationInfoFlags.Debuggable) != 0)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat && (ApplicationInfo.Flags & ApplicationInfoFlags.Debuggable) != 0)
             {
             	WebView.SetWebContentsDebuggingEnabled (true);
 			}

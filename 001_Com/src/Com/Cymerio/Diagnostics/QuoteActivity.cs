@@ -59,7 +59,7 @@ namespace Com.Cymerio.Diagnostics {
 			var query = Intent.GetStringExtra("query") ?? "";
 			var url = $"file:///android_asset/quote/index.html#/{(startView == "newQuote" ? "quote/new" : "quotes")}{query}";
 			// KitKat prevents ajax and script calls in javascript:() urls, so it must be called after load
-			if ((int)Build.VERSION.SdkInt < (int)BuildVersionCodes.Kitkat) {
+			if (Build.VERSION.SdkInt < BuildVersionCodes.Kitkat) {
 				QueuedPage = url;
 				webView.LoadUrl("file:///android_asset/quote/index.html#/quotes");				
 			} else {
