@@ -28,7 +28,7 @@ namespace Com.Cymerio.Diagnostics.Beltevo
 
 		// Looper is used to schedule commands ...
 		private volatile Looper mServiceLooper;
-		private volatile TestServiceHandler mServiceHandler;
+		private volatile ServiceHandler mServiceHandler;
 		private bool bScanning;
 		private bool bUpdateVehicleParameters;
 		private Context appContext;
@@ -115,7 +115,7 @@ namespace Com.Cymerio.Diagnostics.Beltevo
 			HandlerThread thread = new HandlerThread("IntentService[SensorReader]");
 			thread.Start();
 			mServiceLooper = thread.Looper;
-			mServiceHandler = new TestServiceHandler(mServiceLooper, this);
+			mServiceHandler = new ServiceHandler(mServiceLooper, this);
 		}
 
 		public override void OnDestroy()
@@ -240,11 +240,11 @@ namespace Com.Cymerio.Diagnostics.Beltevo
 			}
 		}
 
-		class TestServiceHandler : Handler
+		class ServiceHandler : Handler
 		{
 			BeltevoService BeltevoService;
 
-			public TestServiceHandler(Looper looper, BeltevoService service) : base(looper)
+			public ServiceHandler(Looper looper, BeltevoService service) : base(looper)
 			{
 				BeltevoService = service;
 			}
