@@ -45,7 +45,7 @@ namespace Tests.App
             public readonly System.Collections.Generic.List<string> Seen = new System.Collections.Generic.List<string>();
             public Status() : base(Android.OS.Looper.MainLooper) { }
             public override void onDidStart(Android.OS.Message message) { lock (Seen) Seen.Add("start"); }
-            public override void onDidSucced(Android.OS.Message message) { lock (Seen) Seen.Add("succeed"); }
+            public override void onDidSucceed(Android.OS.Message message) { lock (Seen) Seen.Add("succeed"); }
             public override void onDidClosed(Android.OS.Message message) { lock (Seen) Seen.Add("closed"); }
             public override void onDidError(Android.OS.Message message) { lock (Seen) Seen.Add("error"); }
         }

@@ -65,12 +65,8 @@ namespace Diagnostics.Common
         public float Scaling { get; set; }
         [JsonProperty("name")]
         public string DisplayName { get; set; }
-        /// <summary>
-        /// The property name is spelled "Shart", but the JSON key "short_name" is what crosses the
-        /// wire.
-        /// </summary>
         [JsonProperty("short_name")]
-        public string ShartName { get; set; }
+        public string ShortName { get; set; }
         [JsonProperty("priority")]
         public int Priority { get; set; }
 

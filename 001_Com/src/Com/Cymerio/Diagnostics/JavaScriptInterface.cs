@@ -533,7 +533,7 @@ namespace Com.Cymerio.Diagnostics
             callJSMethod("NativeInterface.vinScanCode(" + result + ")");
         }
 
-        private string commaSeperatedValue(JavaList<string> val)
+        private string commaSeparatedValue(JavaList<string> val)
         {
             StringBuilder taskIdSB = new StringBuilder();
             string delimiter = ",";
@@ -1299,7 +1299,7 @@ namespace Com.Cymerio.Diagnostics
         /// </summary>
         /// <param name="index">Index.</param>
         [JavascriptInterface, Export("aeActivateSensor")]
-        public void ActviateAeSensor(short index)
+        public void ActivateAeSensor(short index)
         {
             SharedComm.Instance.AE_ActivateSensor(index);
         }
@@ -1409,7 +1409,7 @@ namespace Com.Cymerio.Diagnostics
 
             }
 
-            public override void onDidSucced(Message message)
+            public override void onDidSucceed(Message message)
             {
 
                 Bundle bundle = message.Data;
@@ -1436,7 +1436,7 @@ namespace Com.Cymerio.Diagnostics
         {
             private const int FILE_STORING_STARTED = 0;
             private const int FILE_STORING_FAILED = 1;
-            private const int FILE_STORING_SUCCED = 2;
+            private const int FILE_STORING_SUCCEEDED = 2;
             private const int FILE_STORING_COMPLETE = 3;
 
             public FF_DataToFileHandler(JavaScriptInterface jsInterface)
@@ -1455,13 +1455,13 @@ namespace Com.Cymerio.Diagnostics
                 }
             }
 
-            public override void onDidSucced(Message message)
+            public override void onDidSucceed(Message message)
             {
 
                 Log.Info(JavaScriptInterface.TAG, "File stored");
                 if (JavaScriptInterface.methodToBeCalled.Trim().Length > 0)
                 {
-                    sendResponse(FILE_STORING_SUCCED, "");
+                    sendResponse(FILE_STORING_SUCCEEDED, "");
                 }
             }
 

@@ -53,7 +53,7 @@ namespace Com.Cymerio.Diagnostics {
         private TextView clearCaption;
         private LinearLayout background;
         // Event receiver for network status
-        private NetworkStatusReciever networkStatus;
+        private NetworkStatusReceiver networkStatus;
         private Boolean controlsLoaded = false;
         private LinearLayout disclaimerLayout;
         private Button disclaimerAccept;
@@ -67,7 +67,7 @@ namespace Com.Cymerio.Diagnostics {
         }
         protected override void OnCreate(Bundle bundle) {
             base.OnCreate(bundle);
-            networkStatus = new NetworkStatusReciever();
+            networkStatus = new NetworkStatusReceiver();
             networkStatus.OnNetworkStatusChange += NetworkStatus_OnNetworkStatusChange;
             RegisterReceiver(networkStatus, new IntentFilter("android.net.conn.CONNECTIVITY_CHANGE"));
             Storage.SetContext(Android.App.Application.Context);
@@ -455,7 +455,7 @@ namespace Com.Cymerio.Diagnostics {
         }
     }
 
-    public class NetworkStatusReciever : BroadcastReceiver {
+    public class NetworkStatusReceiver : BroadcastReceiver {
         public event EventHandler<bool> OnNetworkStatusChange;
         public override void OnReceive(Context context, Intent intent) {
             var noConnection = intent.GetBooleanExtra("noConnectivity", false);

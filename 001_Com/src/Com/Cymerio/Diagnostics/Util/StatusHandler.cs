@@ -9,7 +9,7 @@ namespace Com.Cymerio.Diagnostics.Util {
 		public const int DID_CLOSED = 3;
 		public const string MSG = "msg";
 		public abstract void onDidStart(Message message);
-		public abstract void onDidSucced(Message message);
+		public abstract void onDidSucceed(Message message);
 		public abstract void onDidClosed(Message message);
 		public abstract void onDidError(Message message);
 
@@ -23,7 +23,7 @@ namespace Com.Cymerio.Diagnostics.Util {
 					onDidStart(message);
 					break;
 				case DID_SUCCEED:
-					onDidSucced(message);
+					onDidSucceed(message);
 					break;
 				case DID_CLOSED:
 					onDidClosed(message);
