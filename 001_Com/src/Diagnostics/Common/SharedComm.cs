@@ -110,11 +110,10 @@ namespace Diagnostics.Common
         {
             if (_instance != null)
             {
-                Task dh = Task.Run(() =>
+                Task.Run(() =>
                 {
                     _instance.KillConnection().Wait();
-                });
-                dh.Wait();
+                }).Wait();
             }
 
 
@@ -1154,7 +1153,7 @@ namespace Diagnostics.Common
                     int errCode = AE_VehicleConnection.RequestVin();
                     if (errCode == Error.SUCCESS.Code)
                     {
-                        vin = ((ADVehicleConnection)AE_VehicleConnection).VIN;
+                        vin = AE_VehicleConnection.VIN;
                         if (string.Equals(vin, "Not Reported", StringComparison.CurrentCultureIgnoreCase)) { vin = ""; }
                     }
                 }

@@ -845,7 +845,7 @@ namespace Com.Cymerio.Diagnostics
                 try
                 {
                     obj.Put("name", (string)entry.Value);
-                    obj.Put("address", (string)entry.Key);
+                    obj.Put("address", entry.Key);
                 }
                 catch (JSONException e)
                 {
@@ -976,7 +976,7 @@ namespace Com.Cymerio.Diagnostics
         public string clearTroubleCodes()
         {
             SharedComm.Instance.ClearTroubleCodes();
-            return VehicleConnectivity.Defines.Error.getErrorMessage(0);
+            return VehicleConnectivity.Defines.Error.getErrorMessage(VehicleConnectivity.Defines.Error.SUCCESS.Code);
         }
 
         protected void handleErrors(int errCode)

@@ -75,10 +75,9 @@ namespace Com.Cymerio.Diagnostics {
             // The controls (and the terms WebView) are set up here on the UI thread; only the
             // checks, which talk to the server, run on a worker thread.
             LoadControls();
-            Thread thr2 = new Thread(() => {
+            new Thread(() => {
                 PerformChecks();
-            });
-            thr2.Start();
+            }).Start();
         }
 
 
@@ -121,7 +120,7 @@ namespace Com.Cymerio.Diagnostics {
             submitBtn.Click += submitBtn_Click;
             submitBtn.FocusChange += HideKeyboardOnFocus;
 
-            requestBtn.Click += (param0, param1) =>
+            requestBtn.Click += (sender, e) =>
             {
                 requestBtn.SetTextColor(requestBtn.HighlightColor);
                 OpenInBrowser(PIN_REQUEST);
@@ -134,13 +133,13 @@ namespace Com.Cymerio.Diagnostics {
             var disclaimerText = (TextView)FindViewById(Resource.Id.disclaimerText);
             disclaimerText.MovementMethod = new ScrollingMovementMethod();
 
-            disclaimerAccept.Click += (param0, param1) =>
+            disclaimerAccept.Click += (sender, e) =>
             {
                 Storage.StoreBoolean(true, "disclaimer_accepted", "DiagnosticsProActivity");
                 disclaimerLayout.Visibility = ViewStates.Gone;
             };
 
-            disclaimerReject.Click += (param0, param1) =>
+            disclaimerReject.Click += (sender, e) =>
             {
                 Finish();
             };
@@ -151,14 +150,14 @@ namespace Com.Cymerio.Diagnostics {
             termsAccept = FindViewById<Button>(Resource.Id.termsButton);
             termsReject = FindViewById<Button>(Resource.Id.termsBtnNegative);
 
-            termsAccept.Click += (param0, param1) =>
+            termsAccept.Click += (sender, e) =>
             {
                 Storage.StoreBoolean(true, "terms_and_condition_accepted", "DiagnosticsProActivity");
                 termsLayout.Visibility = ViewStates.Gone;
                 LoadMainActivity();
             };
 
-            termsReject.Click += (param0, param1) =>
+            termsReject.Click += (sender, e) =>
             {
                 Finish();
             };

@@ -35,8 +35,8 @@ namespace Com.Cymerio.Diagnostics.Bluetooth
 				dict.Add ("name", deviceName);
 				dict.Add ("deviceId", device.Address);
 				string bluetoothDevices = Utilities.MapToJSON (dict);
-				DiagnosticsProActivity jscs= (DiagnosticsProActivity) mContext;
-				jscs.JScriptInterface.onBTScanningResultCallback (bluetoothDevices);
+				DiagnosticsProActivity activity = (DiagnosticsProActivity) mContext;
+				activity.JScriptInterface.onBTScanningResultCallback (bluetoothDevices);
         	}
       	}  
     }

@@ -256,10 +256,10 @@ namespace Com.Cymerio.Diagnostics.Util
             // can be read.
             ks.Load(null);
 
-            var x = ks.GetEntry(keyAlias, null);
+            var entry = ks.GetEntry(keyAlias, null);
             // The alias must name a private-key entry. Any other entry type fails the cast, and a
             // missing alias gives null, so reading Certificate throws.
-            RSAPublicKey loadedPublicKey = (RSAPublicKey)((KeyStore.PrivateKeyEntry)x).Certificate.PublicKey;
+            RSAPublicKey loadedPublicKey = (RSAPublicKey)((KeyStore.PrivateKeyEntry)entry).Certificate.PublicKey;
 
             return loadedPublicKey;
 		}
