@@ -206,7 +206,7 @@ namespace VehicleConnectivity.Beltevo
         /// <returns>Error code</returns>
         public int DetermineBusProtocol()
         {
-            int ret = (int)Error.ERR_INIT_FAILED.Code;
+            int ret = Error.ERR_INIT_FAILED.Code;
             int retryCount = 2;
             bool found = false;
 
@@ -226,9 +226,9 @@ namespace VehicleConnectivity.Beltevo
                         // Each read waits up to 6000 ms. A "SEARCHING..." reply followed by data
                         // still counts as a single response.
                         ret = ReadBeltevoMsgs(recvMsgs, 6000);
-                        if (ret != (int)Error.SUCCESS.Code || recvMsgs.Count == 0)
+                        if (ret != Error.SUCCESS.Code || recvMsgs.Count == 0)
                         {
-                            ret = (int)Error.ERR_INIT_FAILED.Code;
+                            ret = Error.ERR_INIT_FAILED.Code;
                         }
                         else
                         {
@@ -239,19 +239,19 @@ namespace VehicleConnectivity.Beltevo
                 }
                 catch (BusInitException)
                 {
-                    ret = (int)Error.ERR_INIT_FAILED.Code;
+                    ret = Error.ERR_INIT_FAILED.Code;
                 }
                 catch (CanError)
                 {
-                    ret = (int)Error.ERR_INIT_FAILED.Code;
+                    ret = Error.ERR_INIT_FAILED.Code;
                 }
                 catch (BusError)
                 {
-                    ret = (int)Error.ERR_INIT_FAILED.Code;
+                    ret = Error.ERR_INIT_FAILED.Code;
                 }
                 catch (Exception)
                 {
-                    ret = (int)Error.ERR_FAILED.Code;
+                    ret = Error.ERR_FAILED.Code;
                 }
 
                 if (found)
@@ -272,7 +272,7 @@ namespace VehicleConnectivity.Beltevo
         /// <returns>Identified bus protocol, or null if none was reported</returns>
         public BusProtocols GetBusProtocol()
         {
-            int ret = (int)Error.ERR_FAILED.Code;
+            int ret = Error.ERR_FAILED.Code;
             String receiveDPN = null;
 
             //Get the bus protocol number in ASCII
@@ -337,7 +337,7 @@ namespace VehicleConnectivity.Beltevo
         /// <returns>Error code</returns>
         public int WriteBeltevoMsg(BELTEVO_Msg msg, int numExpectedResponses = 0)
         {
-            int ret = (int)Error.ERR_FAILED.Code;
+            int ret = Error.ERR_FAILED.Code;
             StringBuilder expResponse = new StringBuilder(msg.MsgDataString);
 
             //For Bus type 6, 7, 8 - append the expected response character count
@@ -387,7 +387,7 @@ namespace VehicleConnectivity.Beltevo
         public int ReadBeltevoMsgs(List<BELTEVO_Msg> recvMsgs, int? readTimeout = null)
         {
             string msgString;
-            int error = (int)Error.ERR_FAILED.Code;
+            int error = Error.ERR_FAILED.Code;
 
             msgString = null;
 
@@ -464,11 +464,11 @@ namespace VehicleConnectivity.Beltevo
         /// <returns>Error code</returns>
         public int ExecuteDiagService(IService service)
         {
-            int ret = (int)Error.ERR_FAILED.Code;
+            int ret = Error.ERR_FAILED.Code;
 
             //Transmit the service request message
             ret = WriteBeltevoMsg(service.ReqMsg, 0);
-            if (ret != (int)Error.SUCCESS.Code)
+            if (ret != Error.SUCCESS.Code)
             {
                 return ret;
             }
@@ -485,7 +485,7 @@ namespace VehicleConnectivity.Beltevo
 
         protected int clearRxBuffer()
         {
-            int ret = (int)Error.SUCCESS.Code;
+            int ret = Error.SUCCESS.Code;
             try
             {
                 if (this.InputStream != null)
@@ -505,10 +505,10 @@ namespace VehicleConnectivity.Beltevo
                 {
                     logger.LogError("Exception flusing Rx buffer");
                 }
-                ret = (int)Error.COM_DEVICE_SOCKET_NOT_CONNECTED.Code;
+                ret = Error.COM_DEVICE_SOCKET_NOT_CONNECTED.Code;
             }
 
-            if (ret == (int)Error.SUCCESS.Code)
+            if (ret == Error.SUCCESS.Code)
             {
                 // A stopped or missing reader task counts as unavailable even though the stream
                 // flush worked. The same status check also lets a faulted or cancelled task
@@ -525,7 +525,7 @@ namespace VehicleConnectivity.Beltevo
                 }
                 else
                 {
-                    ret = (int)Error.ERR_RESOURCE_NOT_AVAILABLE.Code;
+                    ret = Error.ERR_RESOURCE_NOT_AVAILABLE.Code;
                 }
             }
 
@@ -534,7 +534,7 @@ namespace VehicleConnectivity.Beltevo
 
         protected int clearTxBuffer()
         {
-            int ret = (int)Error.SUCCESS.Code;
+            int ret = Error.SUCCESS.Code;
             try
             {
                 if (this.OutputStream != null)
@@ -548,7 +548,7 @@ namespace VehicleConnectivity.Beltevo
                 {
                     logger.LogError(ex.Message);
                 }
-                ret = (int)Error.COM_DEVICE_SOCKET_NOT_CONNECTED.Code;
+                ret = Error.COM_DEVICE_SOCKET_NOT_CONNECTED.Code;
             }
             return ret;
         }
@@ -562,7 +562,7 @@ namespace VehicleConnectivity.Beltevo
         /// <returns>Error code</returns>
         public int SetFilter(MsgFilter filter)
         {
-            int ret = (int)Error.ERR_FAILED.Code;
+            int ret = Error.ERR_FAILED.Code;
 
             // for CAN protocol, changing the pattern, calculated on gathered ID, decreases 
             // I/O traffic (don't need to add each raw message anymore)
@@ -580,7 +580,7 @@ namespace VehicleConnectivity.Beltevo
                 // For CAN the pattern goes to the adapter and nothing is kept in filterList, so
                 // ReadBeltevoMsgs does no local filtering for CAN.
                 filterList.Add(filter);
-                ret = (int)Error.SUCCESS.Code;
+                ret = Error.SUCCESS.Code;
             }
 
             return ret;
@@ -592,7 +592,7 @@ namespace VehicleConnectivity.Beltevo
         /// <returns>Error code</returns>
         public int ClearFilters()
         {
-            int ret = (int)Error.ERR_FAILED.Code;
+            int ret = Error.ERR_FAILED.Code;
             filterList.Clear();
             if (IsCanProtocol)
             {
@@ -619,7 +619,7 @@ namespace VehicleConnectivity.Beltevo
 
         protected int resetVci(string command = "ATZ\r")
         {
-            int ret = (int)Error.ERR_FAILED.Code;
+            int ret = Error.ERR_FAILED.Code;
 
             string respString;
             WriteMessageReadResp(command, out respString, 3000);
@@ -641,7 +641,7 @@ namespace VehicleConnectivity.Beltevo
                     // The second token of the banner is the firmware id. For example, "ELM327
                     // v1.5" gives "v1.5".
                     FirmwareId = (responseTokens.Length >= 2) ? responseTokens[1] : "Unknown";
-                    ret = (int)Error.SUCCESS.Code;
+                    ret = Error.SUCCESS.Code;
                     break;
                 }
             }
@@ -664,7 +664,7 @@ namespace VehicleConnectivity.Beltevo
         /// <returns>Error code</returns>
         public int WriteConfigurationParameter(ConfigurationParameters parameter, object value = null)
         {
-            int ret = (int)Error.ERR_FAILED.Code;
+            int ret = Error.ERR_FAILED.Code;
             if (value == null)
             {
                 ret = writeConfigurationParameter(parameter);
@@ -724,7 +724,7 @@ namespace VehicleConnectivity.Beltevo
                         break;
 
                     default:
-                        ret = (int)Error.ERR_INVALID_PARAMETERS.Code;
+                        ret = Error.ERR_INVALID_PARAMETERS.Code;
                         break;
                 }
             }
@@ -735,7 +735,7 @@ namespace VehicleConnectivity.Beltevo
 
         protected int writeConfigurationParameter(ConfigurationParameters parameter, string value)
         {
-            int ret = (int)Error.ERR_FAILED.Code;
+            int ret = Error.ERR_FAILED.Code;
             string configName = null;
 
             switch (parameter)
@@ -777,7 +777,7 @@ namespace VehicleConnectivity.Beltevo
                     break;
 
                 default:
-                    ret = (int)Error.ERR_INVALID_PARAMETERS.Code;
+                    ret = Error.ERR_INVALID_PARAMETERS.Code;
                     break;
             }
 
@@ -791,7 +791,7 @@ namespace VehicleConnectivity.Beltevo
 
         protected int writeConfigurationParameter(ConfigurationParameters parameter)
         {
-            int ret = (int)Error.ERR_FAILED.Code;
+            int ret = Error.ERR_FAILED.Code;
             switch (parameter)
             {
                 case ConfigurationParameters.RESET_VCI:
@@ -811,7 +811,7 @@ namespace VehicleConnectivity.Beltevo
                     break;
 
                 default:
-                    ret = (int)Error.ERR_INVALID_PARAMETERS.Code;
+                    ret = Error.ERR_INVALID_PARAMETERS.Code;
                     break;
             }
 
@@ -821,7 +821,7 @@ namespace VehicleConnectivity.Beltevo
         //Use it only for byte values
         protected int writeConfigurationParameter(ConfigurationParameters parameter, byte value)
         {
-            int ret = (int)Error.ERR_FAILED.Code;
+            int ret = Error.ERR_FAILED.Code;
             string configName = null;
             // The hex text has no padding. For example, 5 gives "5", so "ATSP5".
             string instance = string.Format("{0:X}", value);
@@ -868,7 +868,7 @@ namespace VehicleConnectivity.Beltevo
                     }
                     else
                     {
-                        ret = (int)Error.ERR_VALUE_OUT_OF_RANGE.Code;
+                        ret = Error.ERR_VALUE_OUT_OF_RANGE.Code;
                     }
                     break;
 
@@ -879,7 +879,7 @@ namespace VehicleConnectivity.Beltevo
                     }
                     else
                     {
-                        ret = (int)Error.ERR_VALUE_OUT_OF_RANGE.Code;
+                        ret = Error.ERR_VALUE_OUT_OF_RANGE.Code;
                     }
                     break;
 
@@ -902,7 +902,7 @@ namespace VehicleConnectivity.Beltevo
 
         protected int writeConfigurationParameter(ConfigurationParameters parameter, On_Off value)
         {
-            int ret = (int)Error.ERR_FAILED.Code;
+            int ret = Error.ERR_FAILED.Code;
             string configName = null;
 
             switch (parameter)
@@ -980,7 +980,7 @@ namespace VehicleConnectivity.Beltevo
                     break;
 
                 default:
-                    ret = (int)Error.ERR_INVALID_PARAMETERS.Code;
+                    ret = Error.ERR_INVALID_PARAMETERS.Code;
                     break;
             }
 
@@ -1001,13 +1001,13 @@ namespace VehicleConnectivity.Beltevo
         /// <returns>Error Code</returns>
         protected int executeIOCTLCommand(string configRequest, string expectedResp = "OK")
         {
-            int ret = (int)Error.ERR_FAILED.Code;
+            int ret = Error.ERR_FAILED.Code;
             string responseString = null;
             bool configSent = false;
             bool starSet = false;
 
             ret = WriteMessage(configRequest);
-            if (ret != (int)Error.SUCCESS.Code)
+            if (ret != Error.SUCCESS.Code)
             {
                 return ret;
             }
@@ -1016,22 +1016,22 @@ namespace VehicleConnectivity.Beltevo
             do
             {
                 ret = ReadMessage(out responseString, ReadTimeout);
-                if (ret == (int)Error.SUCCESS.Code)
+                if (ret == Error.SUCCESS.Code)
                 {
                     starSet = true;
                     if (responseString.ToUpper().Contains(expectedResp.ToUpper()))
                     {
-                        ret = (int)Error.SUCCESS.Code;
+                        ret = Error.SUCCESS.Code;
                         break;
                     }
                     else if (responseString.ToUpper().Contains("?") || responseString.ToUpper().Contains("STOPPED"))
                     {
-                        ret = (int)Error.ERR_TRANSMIT_ERROR.Code;
+                        ret = Error.ERR_TRANSMIT_ERROR.Code;
                         break;
                     }
                     else
                     {
-                        ret = (int)Error.ERR_FAILED.Code;
+                        ret = Error.ERR_FAILED.Code;
                     }
                 }
                 else // Command timed out without getting the response
@@ -1040,7 +1040,7 @@ namespace VehicleConnectivity.Beltevo
                     // a non-matching reply gives ERR_FAILED.
                     if (starSet)
                     {
-                        ret = (int)Error.ERR_FAILED.Code;
+                        ret = Error.ERR_FAILED.Code;
                     }
                     break;
                 }
@@ -1108,13 +1108,13 @@ namespace VehicleConnectivity.Beltevo
 
         protected int parseBeltevoResponsesCAN(string[] responses, List<BELTEVO_Msg> recvMsgs)
         {
-            int ret = (int)Error.ERR_FAILED.Code;
+            int ret = Error.ERR_FAILED.Code;
             int dlc = 0;
             StringBuilder receivedMsg = null;
 
             if (responses.Length > 0)
             {
-                ret = (int)Error.SUCCESS.Code;
+                ret = Error.SUCCESS.Code;
             }
 
             // Only the millisecond part of the current time, 0 to 999, is used, so timestamps are
@@ -1183,11 +1183,11 @@ namespace VehicleConnectivity.Beltevo
 
         protected int parseBeltevoResponsesNonCAN(string[] responses, List<BELTEVO_Msg> recvMsgs)
         {
-            int ret = (int)Error.ERR_FAILED.Code;
+            int ret = Error.ERR_FAILED.Code;
 
             if (responses.Length > 0)
             {
-                ret = (int)Error.SUCCESS.Code;
+                ret = Error.SUCCESS.Code;
             }
 
             int timestamp = DateTime.Now.Millisecond;
@@ -1204,7 +1204,7 @@ namespace VehicleConnectivity.Beltevo
         #region Low Level socket read/write functions
         protected int WriteMessage(string txMsg)
         {
-            int ret = (int)Error.ERR_FAILED.Code;
+            int ret = Error.ERR_FAILED.Code;
             BinaryWriter sw = null;
 
             try
@@ -1223,7 +1223,7 @@ namespace VehicleConnectivity.Beltevo
                     }
                     logger.LogInfo("txMsg:" + txMsg);
 
-                    ret = (int)Error.SUCCESS.Code;
+                    ret = Error.SUCCESS.Code;
                 }
                 catch (System.ArgumentException argException)
                 {
@@ -1238,7 +1238,7 @@ namespace VehicleConnectivity.Beltevo
                             logger.LogError("ArgumentException writing message!");
                         }
                     }
-                    ret = (int)Error.ERR_INVALID_PARAMETERS.Code;
+                    ret = Error.ERR_INVALID_PARAMETERS.Code;
                 }
                 catch (System.IO.IOException ioException)
                 {
@@ -1250,7 +1250,7 @@ namespace VehicleConnectivity.Beltevo
                     {
                         logger.LogError("IO Exception writing message!");
                     }
-                    ret = (int)Error.ERR_FAILED.Code;
+                    ret = Error.ERR_FAILED.Code;
                 }
                 catch (System.ObjectDisposedException objException)
                 {
@@ -1262,7 +1262,7 @@ namespace VehicleConnectivity.Beltevo
                     {
                         logger.LogError("ObjectDisposedException Exception writing message!");
                     }
-                    ret = (int)Error.ERR_DEVICE_NOT_CONNECTED.Code;
+                    ret = Error.ERR_DEVICE_NOT_CONNECTED.Code;
                 }
                 catch (Exception ex)
                 {
@@ -1274,7 +1274,7 @@ namespace VehicleConnectivity.Beltevo
                     {
                         logger.LogError("Exception writing message!");
                     }
-                    ret = (int)Error.ERR_DEVICE_NOT_CONNECTED.Code;
+                    ret = Error.ERR_DEVICE_NOT_CONNECTED.Code;
                 }
             }
             finally
@@ -1294,7 +1294,7 @@ namespace VehicleConnectivity.Beltevo
         /// <returns>Error code</returns>
         public int StartReadMessages()
         {
-            int ret = (int)Error.ERR_FAILED.Code;
+            int ret = Error.ERR_FAILED.Code;
 
             if (readMsgsTask == null)
             {
@@ -1302,11 +1302,11 @@ namespace VehicleConnectivity.Beltevo
 
                 // Start the task, passing the cancellation token as its state
                 readMsgsTask = Task.Factory.StartNew(ReadMessages, readMsgsCTS.Token, readMsgsCTS.Token);
-                ret = (int)Error.SUCCESS.Code;
+                ret = Error.SUCCESS.Code;
             }
             else
             {
-                return (int)Error.ERR_DEVICE_IN_USE.Code;
+                return Error.ERR_DEVICE_IN_USE.Code;
             }
 
             return ret;
@@ -1474,7 +1474,7 @@ namespace VehicleConnectivity.Beltevo
         /// <returns>Error code</returns>
         protected int ReadMessage(out string respMsg, int? readTimeout = null)
         {
-            int ret = (int)Error.ERR_FAILED.Code;
+            int ret = Error.ERR_FAILED.Code;
             respMsg = null;
 
             //timeout
@@ -1489,19 +1489,19 @@ namespace VehicleConnectivity.Beltevo
                     // another thread, which takes the same lock, is blocked during that time.
                     if (ReceivedMsgsBuffer.TryTake(out respMsg, (int)readTimeout))
                     {
-                        ret = (int)Error.SUCCESS.Code;
+                        ret = Error.SUCCESS.Code;
                     }
                 }
             }
             catch (NullReferenceException)
             {
                 logger.LogError("NullReferenceException reading message buffer");
-                ret = (int)Error.ERR_RESOURCE_NOT_AVAILABLE.Code;
+                ret = Error.ERR_RESOURCE_NOT_AVAILABLE.Code;
             }
             catch (Exception)
             {
                 logger.LogError("Unknown exception in ReadMessage function");
-                ret = (int)Error.ERR_FAILED.Code;
+                ret = Error.ERR_FAILED.Code;
             }
             return ret;
         }
@@ -1509,7 +1509,7 @@ namespace VehicleConnectivity.Beltevo
 
         protected int WriteMessageReadResp(string txMsgString, out string respMsgString, int? readTimeout = null)
         {
-            int ret = (int)Error.ERR_FAILED.Code;
+            int ret = Error.ERR_FAILED.Code;
             // The request text is doubled before it is written, so the adapter receives the same
             // command twice. For example, "ATDPN\r" goes out as "ATDPN\rATDPN\r". Only one
             // response is taken from the buffer afterwards; any reply to the second copy stays
@@ -1521,14 +1521,14 @@ namespace VehicleConnectivity.Beltevo
             ret = WriteMessage(txMsgString);
 
             //Read response
-            if (ret == (int)Error.SUCCESS.Code)
+            if (ret == Error.SUCCESS.Code)
             {
                 ret = ReadMessage(out respMsgString, readTimeout);
             }
 
-            if (ret != (int)Error.SUCCESS.Code)
+            if (ret != Error.SUCCESS.Code)
             {
-                if (ret == (int)Error.ERR_DEVICE_NOT_CONNECTED.Code)
+                if (ret == Error.ERR_DEVICE_NOT_CONNECTED.Code)
                 {
                     throw new LossCommVCI(Error.ERR_DEVICE_NOT_CONNECTED.Message);
                 }
@@ -1548,33 +1548,33 @@ namespace VehicleConnectivity.Beltevo
         /// <returns>Error code</returns>
         protected int TransmitBytes(byte[] txBytes)
         {
-            int ret = (int)Error.ERR_FAILED.Code;
+            int ret = Error.ERR_FAILED.Code;
             // ret is set to an error but the write still goes ahead, and success overwrites it.
             if (!OutputStream.CanWrite)
             {
-                ret = (int)Error.ERR_RESOURCE_NOT_AVAILABLE.Code;
+                ret = Error.ERR_RESOURCE_NOT_AVAILABLE.Code;
             }
             logger.LogInfo("Write " + Encoding.UTF8.GetString(txBytes, 0, txBytes.Length));
             try
             {
                 OutputStream.Write(txBytes, 0, txBytes.Length);
                 OutputStream.Flush();
-                ret = (int)Error.SUCCESS.Code;
+                ret = Error.SUCCESS.Code;
             }
             catch (Exception ex)
             {
                 logger.LogInfo("Write Error: " + ex.Message);
                 if (ex is ObjectDisposedException)
                 {
-                    ret = (int)Error.COM_DEVICE_SOCKET_NOT_CONNECTED.Code;
+                    ret = Error.COM_DEVICE_SOCKET_NOT_CONNECTED.Code;
                 }
                 else if (ex is InvalidOperationException)
                 {
-                    ret = (int)Error.ERR_RESOURCE_NOT_AVAILABLE.Code;
+                    ret = Error.ERR_RESOURCE_NOT_AVAILABLE.Code;
                 }
                 else
                 {
-                    ret = (int)Error.ERR_INVALID_PARAMETERS.Code;
+                    ret = Error.ERR_INVALID_PARAMETERS.Code;
                 }
             }
             return ret;
@@ -1593,7 +1593,7 @@ namespace VehicleConnectivity.Beltevo
         /// <returns>Error code</returns>
         protected int ReceiveBytes(out byte[] respBytes, ref int maxNumBytes, int readTimeout)
         {
-            int ret = (int)Error.ERR_FAILED.Code;
+            int ret = Error.ERR_FAILED.Code;
             respBytes = new byte[maxNumBytes];
             // The read is polled five times across the timeout. A timeout under 5 ms gives a zero
             // delay, which spins.
@@ -1602,12 +1602,12 @@ namespace VehicleConnectivity.Beltevo
             //Make sure the stream is available
             if (InputStream == null)
             {
-                ret = (int)Error.COM_DEVICE_SOCKET_NOT_CONNECTED.Code;
+                ret = Error.COM_DEVICE_SOCKET_NOT_CONNECTED.Code;
                 return ret;
             }
             if (!InputStream.CanRead)
             {
-                ret = (int)Error.ERR_RESOURCE_NOT_AVAILABLE.Code;
+                ret = Error.ERR_RESOURCE_NOT_AVAILABLE.Code;
                 return ret;
             }
             CancellationTokenSource cts = new CancellationTokenSource();
@@ -1627,11 +1627,11 @@ namespace VehicleConnectivity.Beltevo
             if (t.Status == TaskStatus.RanToCompletion)
             {
                 maxNumBytes = t.Result;
-                ret = (int)Error.SUCCESS.Code;
+                ret = Error.SUCCESS.Code;
             }
             else if (t.Status == TaskStatus.Canceled)
             {
-                ret = (int)Error.COM_ERR_ACTION_CANCELED.Code;
+                ret = Error.COM_ERR_ACTION_CANCELED.Code;
             }
             else if (t.Status == TaskStatus.Faulted)
             {
@@ -1644,11 +1644,11 @@ namespace VehicleConnectivity.Beltevo
                         logger.LogError("Inner Exception: " + inner.Message);
                     }
                 }
-                ret = (int)Error.ERR_FAILED.Code;
+                ret = Error.ERR_FAILED.Code;
             }
             else
             {
-                ret = (int)Error.ERR_FAILED.Code;
+                ret = Error.ERR_FAILED.Code;
             }
 
             return ret;
@@ -1668,13 +1668,13 @@ namespace VehicleConnectivity.Beltevo
         /// <returns></returns>
         protected int TrasmitRecvResp(string txBytesString, out string respString, ref int maxNumBytes)
         {
-            int ret = (int)Error.ERR_FAILED.Code;
+            int ret = Error.ERR_FAILED.Code;
             byte[] respBytes;
             byte[] requestBytes = Encoding.UTF8.GetBytes(txBytesString);
 
             // Convert the response string into a response array object
             ret = TrasmitRecvResp(requestBytes, out respBytes, ref maxNumBytes);
-            if ((respBytes != null) && (ret == (int)Error.SUCCESS.Code))
+            if ((respBytes != null) && (ret == Error.SUCCESS.Code))
             {
                 respString = Encoding.UTF8.GetString(respBytes, 0, respBytes.Length);
             }
@@ -1688,14 +1688,14 @@ namespace VehicleConnectivity.Beltevo
 
         protected int TrasmitRecvResp(byte[] txBytes, out byte[] response, ref int maxNumBytes)
         {
-            int ret = (int)Error.ERR_FAILED.Code;
+            int ret = Error.ERR_FAILED.Code;
             response = null;
 
             //Transmit the data.
             ret = TransmitBytes(txBytes);
 
             //Receive the data
-            if (ret == (int)Error.SUCCESS.Code)
+            if (ret == Error.SUCCESS.Code)
             {
                 ret = ReceiveBytes(out response, ref maxNumBytes, (int)ReadTimeout);
             }

@@ -240,7 +240,7 @@ namespace VehicleConnectivity.Commands
             //Success on no DTCs
             if (RespMsgs.Count == 0)
             {
-                return (int)Defines.Error.SUCCESS.Code;
+                return Defines.Error.SUCCESS.Code;
             }
 
             removeInvalidResponses();
@@ -253,7 +253,7 @@ namespace VehicleConnectivity.Commands
                 if (RespMsgs.Count == 0)
                 {   // No messages left, i.e. we only receive a -ve response
                     VehParameter.ParameterData = null; // empty container
-                    return (int)Defines.Error.ERR_NEG_RESP.Code;  // Indicate negative response reception
+                    return Defines.Error.ERR_NEG_RESP.Code;  // Indicate negative response reception
                 }
             }
 
@@ -297,7 +297,7 @@ namespace VehicleConnectivity.Commands
             }
 
             CmdResult = codes;
-            return (int)Defines.Error.SUCCESS.Code;
+            return Defines.Error.SUCCESS.Code;
         }
 
         public List<string> GetCodes()
