@@ -139,7 +139,7 @@ namespace VehicleConnectivity.BelroVio
             break;
           }
 
-          readBytesCount = await InputStream.ReadAsync(readBytes, 0, (int)readBytes.Length, cancelToken).ConfigureAwait(false);
+          readBytesCount = await InputStream.ReadAsync(readBytes, 0, readBytes.Length, cancelToken).ConfigureAwait(false);
 
           if (readBytesCount > 0)
           {

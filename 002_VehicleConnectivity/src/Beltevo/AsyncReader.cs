@@ -198,8 +198,7 @@ namespace VehicleConnectivity.Beltevo
             lock (buffer)
             if (buffer.Count > index)
             {
-                string tmp = buffer[index];
-                return tmp;
+                return buffer[index];
             }
             else
                 return null;

@@ -1478,7 +1478,7 @@ namespace VehicleConnectivity.Beltevo
             respMsg = null;
 
             //timeout
-            readTimeout = readTimeout == null ? (int)ReadTimeout : readTimeout;
+            readTimeout = readTimeout == null ? ReadTimeout : readTimeout;
 
 
             try
@@ -1697,7 +1697,7 @@ namespace VehicleConnectivity.Beltevo
             //Receive the data
             if (ret == Error.SUCCESS.Code)
             {
-                ret = ReceiveBytes(out response, ref maxNumBytes, (int)ReadTimeout);
+                ret = ReceiveBytes(out response, ref maxNumBytes, ReadTimeout);
             }
             return ret;
         }

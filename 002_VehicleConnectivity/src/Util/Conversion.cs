@@ -41,7 +41,7 @@ namespace VehicleConnectivity.Util
         {
             // Computes value*multiplier/divisor + b, e.g. value 100, multiplier 100, divisor 255,
             // b 0 gives about 39.2.
-            return (((float)(value) * multiplier) / (float)divisor) + b;
+            return ((value * multiplier) / divisor) + b;
         }
 
         public static int ParseOneByteScaledLinearInt(int value, int multiplier, int divisor, int b)
@@ -52,11 +52,9 @@ namespace VehicleConnectivity.Util
 
         public static float ParseTwoByteScaledLinear(int byte1, int byte2, float multiplier, float divisor, int b)
         {
-            int xx_byte1 = byte1;
-            int xx_byte2 = byte2;
             // Big-endian combine: byte1 is the high byte, e.g. 0x1A,0xF8 gives 6904.
-            int big = (xx_byte1 * 256) + xx_byte2;
-            return ((((float)(big) * multiplier) / (float)divisor) + (float)b);
+            int combined = (byte1 * 256) + byte2;
+            return (((combined * multiplier) / divisor) + b);
         }
 
 

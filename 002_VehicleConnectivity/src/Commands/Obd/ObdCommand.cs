@@ -967,14 +967,14 @@ namespace VehicleConnectivity.Commands.Obd
                         case (0x46):
                         case (0x5C):
                         case (0x84):
-                            VehParameter.ParameterData = (float)System.Math.Round((float)ParseTemperatureObdCommand(), 3);
+                            VehParameter.ParameterData = (float)System.Math.Round(ParseTemperatureObdCommand(), 3);
                             break;
                         case (0x06):
                         case (0x07):
                         case (0x08):
                         case (0x09):
                         case (0x02D):
-                            VehParameter.ParameterData = (float)System.Math.Round((float)ParseFuelTrimBankObdCommand(), 3);
+                            VehParameter.ParameterData = (float)System.Math.Round(ParseFuelTrimBankObdCommand(), 3);
                             break;
 
                         // In Specification "SAE J1979 E/E diagnostic test modes" (J1979_201202, Revision February 2012) the start index is different
@@ -997,7 +997,7 @@ namespace VehicleConnectivity.Commands.Obd
                             // exception.
                             if (RespMsgs[0].MsgData.Length >= StartDataIndex + 1)
                             {
-                                VehParameter.ParameterData = (float)System.Math.Round((float)ParseFuelTrimBankObdCommand(), 3);
+                                VehParameter.ParameterData = (float)System.Math.Round(ParseFuelTrimBankObdCommand(), 3);
                             }
                             else
                             {
@@ -1008,7 +1008,7 @@ namespace VehicleConnectivity.Commands.Obd
                         case (0x056):
                         case (0x057):
                         case (0x058):
-                            VehParameter.ParameterData = (float)System.Math.Round((float)ParseFuelTrimBankObdCommand(), 3);
+                            VehParameter.ParameterData = (float)System.Math.Round(ParseFuelTrimBankObdCommand(), 3);
                             break;
 
                         // In Specification "SAE J1979 E/E diagnostic test modes" (J1979_201202, Revision February 2012) the start index is different
@@ -1026,7 +1026,7 @@ namespace VehicleConnectivity.Commands.Obd
                             }
                             if (RespMsgs[0].MsgData.Length >= StartDataIndex + 1)
                             {
-                                VehParameter.ParameterData = (float)System.Math.Round((float)ParseFuelTrimBankObdCommand(), 3);
+                                VehParameter.ParameterData = (float)System.Math.Round(ParseFuelTrimBankObdCommand(), 3);
                             }
                             else
                             {
@@ -1034,29 +1034,29 @@ namespace VehicleConnectivity.Commands.Obd
                             }
                             break;
                         case (0x0A):
-                            VehParameter.ParameterData = (float)System.Math.Round((float)ParseFuelPressureObdCommand(), 3);
+                            VehParameter.ParameterData = (float)System.Math.Round(ParseFuelPressureObdCommand(), 3);
                             break;
                         case (0x0C):
                             VehParameter.ParameterData = ParseEngineRPMObdCommand();
                             break;
                         case (0x0B):
-                            VehParameter.ParameterData = (float)System.Math.Round((float)ParseIntakeManifoldABS_Pressure(), 3);
+                            VehParameter.ParameterData = (float)System.Math.Round(ParseIntakeManifoldABS_Pressure(), 3);
                             break;
                         case (0x0D):
-                            VehParameter.ParameterData = (float)System.Math.Round((float)ParseSpeedObdCommand(), 3);
+                            VehParameter.ParameterData = (float)System.Math.Round(ParseSpeedObdCommand(), 3);
                             break;
                         case (0x0E):
                             // Raw 128 gives 0, each count adds 0.5, and the range is -64 to 63.5.
-                            VehParameter.ParameterData = (float)System.Math.Round((float)Conversion.ParseOneByteScaledLinear(RespMsgs[0].MsgData[StartDataIndex],
+                            VehParameter.ParameterData = (float)System.Math.Round(Conversion.ParseOneByteScaledLinear(RespMsgs[0].MsgData[StartDataIndex],
                                                             1, 2, -64), 3);
                             break;
                         case (0x10):
-                            VehParameter.ParameterData = (float)System.Math.Round((float)ParseMAFAirFlowRateObdCommand(), 3);
+                            VehParameter.ParameterData = (float)System.Math.Round(ParseMAFAirFlowRateObdCommand(), 3);
                             break;
                         case (0x04):
                         case (0x52):
                         case (0x5B):
-                            VehParameter.ParameterData = (float)System.Math.Round((float)Conversion.ParseOneByteScaledLinear(RespMsgs[0].MsgData[StartDataIndex],
+                            VehParameter.ParameterData = (float)System.Math.Round(Conversion.ParseOneByteScaledLinear(RespMsgs[0].MsgData[StartDataIndex],
                                                             100, 255, 0), 3);
                             break;
                         case (0x011):
@@ -1068,7 +1068,7 @@ namespace VehicleConnectivity.Commands.Obd
                         case (0x4B):
                         case (0x4C):
                         case (0x5A):
-                            VehParameter.ParameterData = (float)System.Math.Round((float)ParseThrottlePositionObdCommand(), 3);
+                            VehParameter.ParameterData = (float)System.Math.Round(ParseThrottlePositionObdCommand(), 3);
                             break;
                         case (0x013):
                         case (0x1D):
@@ -1087,7 +1087,7 @@ namespace VehicleConnectivity.Commands.Obd
                         case (0x132):
                         case (0x141):
                         case (0x142):
-                            VehParameter.ParameterData = (float)System.Math.Round((float)ParseO2SensorVoltageCommand(), 3);
+                            VehParameter.ParameterData = (float)System.Math.Round(ParseO2SensorVoltageCommand(), 3);
                             break;
                         case (0x22):
                             VehParameter.ParameterData = (float)System.Math.Round((
@@ -1115,7 +1115,7 @@ namespace VehicleConnectivity.Commands.Obd
                         case (0x232):
                         case (0x241):
                         case (0x242):
-                            VehParameter.ParameterData = (float)System.Math.Round((float)ParseWideRangeO2SensorVoltageCommand(), 3);
+                            VehParameter.ParameterData = (float)System.Math.Round(ParseWideRangeO2SensorVoltageCommand(), 3);
                             break;
 
                         case (0x2C):
@@ -1128,7 +1128,7 @@ namespace VehicleConnectivity.Commands.Obd
 
                         case (0x21):
                         case (0x31):
-                            VehParameter.ParameterData = (float)System.Math.Round((float)ParseDTC_DistanceParameter(), 3);
+                            VehParameter.ParameterData = (float)System.Math.Round(ParseDTC_DistanceParameter(), 3);
                             break;
 
                         case (0x30):
@@ -1137,15 +1137,15 @@ namespace VehicleConnectivity.Commands.Obd
                             break;
 
                         case (0x32):
-                            VehParameter.ParameterData = (float)System.Math.Round((float)ParseEvapSystemVaporPressurePa(0.25f), 3);
+                            VehParameter.ParameterData = (float)System.Math.Round(ParseEvapSystemVaporPressurePa(0.25f), 3);
                             break;
 
                         case (0x54):
-                            VehParameter.ParameterData = (float)System.Math.Round((float)ParseEvapSystemVaporPressurePa(1), 3);
+                            VehParameter.ParameterData = (float)System.Math.Round(ParseEvapSystemVaporPressurePa(1), 3);
                             break;
 
                         case (0x33):
-                            VehParameter.ParameterData = (float)System.Math.Round((float)ParseBarometricPressureObdCommand(), 3);
+                            VehParameter.ParameterData = (float)System.Math.Round(ParseBarometricPressureObdCommand(), 3);
                             break;
 
                         case (0x311):
@@ -1160,7 +1160,7 @@ namespace VehicleConnectivity.Commands.Obd
                         case (0x332):
                         case (0x341):
                         case (0x342):
-                            VehParameter.ParameterData = (float)System.Math.Round((float)ParseWideRangeO2SensorCurrentCommand(), 3);
+                            VehParameter.ParameterData = (float)System.Math.Round(ParseWideRangeO2SensorCurrentCommand(), 3);
                             break;
 
                         case (0x3C):
@@ -1181,14 +1181,14 @@ namespace VehicleConnectivity.Commands.Obd
                             break;
 
                         case (0x42):
-                            VehParameter.ParameterData = (float)System.Math.Round((float)Conversion.ParseTwoByteScaledLinear(
+                            VehParameter.ParameterData = (float)System.Math.Round(Conversion.ParseTwoByteScaledLinear(
                                 RespMsgs[0].MsgData[StartDataIndex],
                                 RespMsgs[0].MsgData[StartDataIndex + 1],
                                 1, 1000, 0), 3);
                             break;
 
                         case (0x43):
-                            VehParameter.ParameterData =   (float)System.Math.Round((float)Conversion.ParseTwoByteScaledLinear(
+                            VehParameter.ParameterData =   (float)System.Math.Round(Conversion.ParseTwoByteScaledLinear(
                                 RespMsgs[0].MsgData[StartDataIndex],
                                 RespMsgs[0].MsgData[StartDataIndex + 1],
                                 100, 255, 0), 3);
@@ -1202,7 +1202,7 @@ namespace VehicleConnectivity.Commands.Obd
                                 equivalenceRatioMax = EquivalenceRatioMax;
                             }
 
-                            VehParameter.ParameterData =  (float)System.Math.Round((float)Conversion.ParseTwoByteScaledLinear(
+                            VehParameter.ParameterData =  (float)System.Math.Round(Conversion.ParseTwoByteScaledLinear(
                                 RespMsgs[0].MsgData[StartDataIndex],
                                 RespMsgs[0].MsgData[StartDataIndex + 1],
                                 equivalenceRatioMax, 65535, 0), 3);
@@ -1258,7 +1258,7 @@ namespace VehicleConnectivity.Commands.Obd
                             if (VehParameter.IsImperialUnits)
                             {
                                 // 0.264172 converts litres to US gallons per hour.
-                                VehParameter.ParameterData = (float)System.Math.Round((float)(0.264172F * (float)VehParameter.ParameterData), 3);
+                                VehParameter.ParameterData = (float)System.Math.Round(0.264172F * (float)VehParameter.ParameterData, 3);
                             }
                             VehParameter.ParameterData = (float)System.Math.Round((float)VehParameter.ParameterData, 3);
                             break;
