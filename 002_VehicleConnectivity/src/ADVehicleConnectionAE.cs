@@ -71,7 +71,7 @@ namespace VehicleConnectivity
         public bool MetricUnits { get; protected set; }
 
         public Action<SensorResults> OnSensorResult { get; set; }
-        public Action<int> OnRecieveError { get; set; }
+        public Action<int> OnReceiveError { get; set; }
         #endregion
 
 
@@ -84,7 +84,7 @@ namespace VehicleConnectivity
             // The client pushes received messages into ReceivedCommandsBuffer, and ReadCommandResp
             // takes them from there.
             AE_Client = new ScanToolClient(inputStream, outputStream, ReceivedCommandsBuffer);
-            AE_Client.OnSensorUpdate = SensorUpdatedRecieved;
+            AE_Client.OnSensorUpdate = SensorUpdatedReceived;
 
             Info = new AllInfo();
             DeviceName = "AE Scantool Beta";
@@ -390,8 +390,8 @@ namespace VehicleConnectivity
                         if (loopCount-- <= 0)
                         {
                             ret = Error.ERR_DEVICE_NOT_CONNECTED.Code;
-                            if (OnRecieveError != null)
-                                OnRecieveError(ret);
+                            if (OnReceiveError != null)
+                                OnReceiveError(ret);
                             break;
                         }
                     }
@@ -400,8 +400,8 @@ namespace VehicleConnectivity
             else if (ret != Error.SUCCESS.Code)
             {
                 logger.LogError("Error writing message");
-                if (OnRecieveError != null)
-                    OnRecieveError(ret);
+                if (OnReceiveError != null)
+                    OnReceiveError(ret);
             }
             return ret;
         }
@@ -659,7 +659,7 @@ namespace VehicleConnectivity
             }
 
             if (_testRunning)
-                TestSensorUpdatedRecieved();
+                TestSensorUpdatedReceived();
         }
 
         /// <summary>
@@ -741,7 +741,7 @@ namespace VehicleConnectivity
         public virtual int SetInitialization(string type)
         {
             int ret = Error.SUCCESS.Code;
-            ret = executeCommandJson(new SetIntitializationType(type) + "\r\n");
+            ret = executeCommandJson(new SetInitializationType(type) + "\r\n");
             return ret;
         }
 
@@ -1048,7 +1048,7 @@ namespace VehicleConnectivity
             return ret;
         }
 
-        private void SensorUpdatedRecieved(object sender, string data)
+        private void SensorUpdatedReceived(object sender, string data)
         {
 
             SensorResults sensorResult = JsonConvert.DeserializeObject<SensorResults>(data);
@@ -1255,7 +1255,7 @@ namespace VehicleConnectivity
 
             // During the test, sensor updates from the client feed the timing average instead of
             // OnSensorResult. StopPerformanceTest puts the normal handler back.
-            AE_Client.OnSensorUpdate = (o,s) => { TestSensorUpdatedRecieved(); };
+            AE_Client.OnSensorUpdate = (o,s) => { TestSensorUpdatedReceived(); };
 
             _testRunning = true;
             _testAvg = 0;
@@ -1268,7 +1268,7 @@ namespace VehicleConnectivity
                 {
                     string command;
                     ReadCommandResp(out command);
-                    TestSensorUpdatedRecieved();
+                    TestSensorUpdatedReceived();
                 }
             });
 
@@ -1289,10 +1289,10 @@ namespace VehicleConnectivity
             _testRunning = false;
             StopSensorScanning();
             finishedCallback(this, new EventArgs());
-            AE_Client.OnSensorUpdate = SensorUpdatedRecieved;
+            AE_Client.OnSensorUpdate = SensorUpdatedReceived;
         }
 
-        private async void TestSensorUpdatedRecieved()
+        private async void TestSensorUpdatedReceived()
         {
             await Task.Run(() =>
             {

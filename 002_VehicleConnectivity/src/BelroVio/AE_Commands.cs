@@ -64,12 +64,12 @@ namespace VehicleConnectivity.BelroVio
         }
     }
 
-    public class SetIntitializationType : AE_Command
+    public class SetInitializationType : AE_Command
     {
         [JsonProperty("initialization type")]
         public string InitializationType { get; set; }
 
-        public SetIntitializationType(string _type) : base("set-initialization-type")
+        public SetInitializationType(string _type) : base("set-initialization-type")
         {
             this.InitializationType = _type;
         }

@@ -211,7 +211,7 @@ namespace VehicleConnectivity.Beltevo
             bool found = false;
 
             // There are two outer attempts, each resending 0100 and reading up to twice.
-            for (int busIntializationCount = 0; busIntializationCount < 2; busIntializationCount++)
+            for (int busInitializationCount = 0; busInitializationCount < 2; busInitializationCount++)
             {
                 retryCount = 2;
                 try
@@ -1666,14 +1666,14 @@ namespace VehicleConnectivity.Beltevo
         /// <param name="maxNumBytes">Maximum number of bytes to read as response. If set to 0, read as much as
         /// possible limited to a timeout of Readtimeout seconds.</param>
         /// <returns></returns>
-        protected int TrasmitRecvResp(string txBytesString, out string respString, ref int maxNumBytes)
+        protected int TransmitRecvResp(string txBytesString, out string respString, ref int maxNumBytes)
         {
             int ret = Error.ERR_FAILED.Code;
             byte[] respBytes;
             byte[] requestBytes = Encoding.UTF8.GetBytes(txBytesString);
 
             // Convert the response string into a response array object
-            ret = TrasmitRecvResp(requestBytes, out respBytes, ref maxNumBytes);
+            ret = TransmitRecvResp(requestBytes, out respBytes, ref maxNumBytes);
             if ((respBytes != null) && (ret == Error.SUCCESS.Code))
             {
                 respString = Encoding.UTF8.GetString(respBytes, 0, respBytes.Length);
@@ -1686,7 +1686,7 @@ namespace VehicleConnectivity.Beltevo
             return ret;
         }
 
-        protected int TrasmitRecvResp(byte[] txBytes, out byte[] response, ref int maxNumBytes)
+        protected int TransmitRecvResp(byte[] txBytes, out byte[] response, ref int maxNumBytes)
         {
             int ret = Error.ERR_FAILED.Code;
             response = null;

@@ -32,8 +32,8 @@ namespace VehicleConnectivity.Defines
         /// <summary>
         /// Unit strings carry the degree sign as a Unicode escape so the source stays ASCII.
         /// </summary>
-        public const string DEGRESS_FAHRENHEIT = "\x00B0F";
-        public const string DEGRESS_CELSIUS = "\x00B0C";
+        public const string DEGREES_FAHRENHEIT = "\x00B0F";
+        public const string DEGREES_CELSIUS = "\x00B0C";
 
         #endregion
 

@@ -939,7 +939,7 @@ namespace Diagnostics.Common
                     setupMap.Add("unitsList", AE_VehicleConnection.Info.UnitList);
 
                     AE_VehicleConnection.OnSensorResult = AE_ReceiveSensor;
-                    AE_VehicleConnection.OnRecieveError = AE_ReceiveError;
+                    AE_VehicleConnection.OnReceiveError = AE_ReceiveError;
                 }
                 else
                 {
