@@ -321,7 +321,7 @@ namespace Diagnostics.Common
         /// <summary>
         /// Names of functions in the web interface that the native side calls. Several values are
         /// the same string: OBD_UPDATE_SENSORS and AE_UPDATE_SENSORS are both "receiveSensorData",
-        /// and OBD_VEH_OPERATION_UNSUPPORTED and OPPERATION_NOT_SUPPORTED are both
+        /// and OBD_VEH_OPERATION_UNSUPPORTED and OPERATION_NOT_SUPPORTED are both
         /// "negativeResponse". AE_VIN also has the same value as Methods.AE_GET_VIN. Changing one
         /// of these strings alone splits a handler that is currently shared.
         /// </summary>
@@ -435,7 +435,7 @@ namespace Diagnostics.Common
             /// Has the same string as OBD_VEH_OPERATION_UNSUPPORTED, so both reach the same
             /// JavaScript handler.
             /// </summary>
-            public const string OPPERATION_NOT_SUPPORTED = "negativeResponse";
+            public const string OPERATION_NOT_SUPPORTED = "negativeResponse";
 
             #endregion
 
