@@ -825,15 +825,15 @@ namespace VehicleConnectivity
                     ret = executeCommandJson(new SetVehicleYear(compCar.Year) + "\r\n");
                     if (ret == Error.SUCCESS.Code && compCar.Engine != null && Info.EngineList != null)
                     {
-                        string db = compCar.Engine;
+                        string engine = compCar.Engine;
                         // The engine text from the dash up to the first "L" after the first
                         // character is kept. For example "V6-3.5L" gives index of "-" = 2 and
                         // index of "L" in "6-3.5L" = 5, so Substring(2, 4) yields "-3.5".
-                        if (db.Contains("-") && db.IndexOf("-") < db.Substring(1).IndexOf("L"))
+                        if (engine.Contains("-") && engine.IndexOf("-") < engine.Substring(1).IndexOf("L"))
                         {
-                            db = db.Substring(db.IndexOf("-"), 1 + db.Substring(1).IndexOf("L") - db.IndexOf("-"));
+                            engine = engine.Substring(engine.IndexOf("-"), 1 + engine.Substring(1).IndexOf("L") - engine.IndexOf("-"));
                         }
-                        compCar.Engine = PickBest(db, Info.EngineList);
+                        compCar.Engine = PickBest(engine, Info.EngineList);
                         if (compCar.Engine != "All")
                         {
                             // The engine is sent when no VIN was set and there is only one choice,

@@ -326,28 +326,28 @@ namespace VehicleConnectivity.BelroVio
             Title = freezeFrame.Title;
             Sensors = new List<OemFreezeFrameSensor>();
             
-            foreach(var s in freezeFrame.Sensors)
+            foreach(var line in freezeFrame.Sensors)
             {
-                var s2 = new OemFreezeFrameSensor();
+                var sensor = new OemFreezeFrameSensor();
                 // Each sensor line is expected as "Parameter: value"; a line without a colon makes
-                // ss[1] throw. Any extra colons after the first are cut off.
-                var ss = s.Split(new char[] {':'});
-                s2.Parameter = ss[0];
-                s2.Result = ss[1].Trim();
-                s2.Units = "";
+                // parts[1] throw. Any extra colons after the first are cut off.
+                var parts = line.Split(new char[] {':'});
+                sensor.Parameter = parts[0];
+                sensor.Result = parts[1].Trim();
+                sensor.Units = "";
                 
-                float f = 0.0f;
+                float number = 0.0f;
                 // The result splits into value and units only when it has exactly one space and a
                 // numeric first part, e.g. "1500 RPM" gives Result "1500" and Units "RPM"; "Closed
                 // Loop" stays whole.
-                var ss2 = s2.Result.Split(new char[] {' '});
-                if((ss2.Length == 2) && (Single.TryParse(ss2[0], out f)))
+                var resultParts = sensor.Result.Split(new char[] {' '});
+                if((resultParts.Length == 2) && (Single.TryParse(resultParts[0], out number)))
                 {
-                    s2.Result = ss2[0];
-                    s2.Units = ss2[1];
+                    sensor.Result = resultParts[0];
+                    sensor.Units = resultParts[1];
                 }
                 
-                Sensors.Add(s2);
+                Sensors.Add(sensor);
             }
 
 
@@ -365,10 +365,10 @@ namespace VehicleConnectivity.BelroVio
                 // DtcNumber null.
                 if(Title.Contains("DTC "))
                 {
-                    var s = Title.Split(new string[] {"DTC "}, StringSplitOptions.None);
-                    if((s.Length > 0) && (s[1].Length >= 5))
+                    var parts = Title.Split(new string[] {"DTC "}, StringSplitOptions.None);
+                    if((parts.Length > 0) && (parts[1].Length >= 5))
                     {
-                        DtcNumber = s[1].Substring(0, 5);
+                        DtcNumber = parts[1].Substring(0, 5);
                     }
                 }
 
@@ -442,14 +442,14 @@ namespace VehicleConnectivity.BelroVio
             }        
 
 
-            float x = 0.0f;
+            float value = 0.0f;
             // Min and Max come from text; an unparsable or missing value leaves them at 0.
-            Single.TryParse(sensor.MinValue, NumberStyles.Float, CultureInfo.InvariantCulture, out x);
-            Min = x;
+            Single.TryParse(sensor.MinValue, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+            Min = value;
 
-            x = 0.0f;
-            Single.TryParse(sensor.MaxValue, NumberStyles.Float, CultureInfo.InvariantCulture, out x);
-            Max = x;
+            value = 0.0f;
+            Single.TryParse(sensor.MaxValue, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+            Max = value;
         }
 
         [JsonProperty("index")]
